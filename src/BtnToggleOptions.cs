@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public partial class BtnToggleOptions : MonoBehaviour
+{
+	public Image imageBackgroundButton;
+
+	public GameObject buttonOn;
+
+	public GameObject buttonOff;
+
+	public void ChangeButtonState(bool on)
+	{
+		if (on)
+		{
+			buttonOn.SetActive(value: true);
+			buttonOff.SetActive(value: false);
+			// The "on" state always uses white, and the "off" state uses colorOff.
+			imageBackgroundButton.color = Color.white;
+		}
+		else
+		{
+			buttonOn.SetActive(value: false);
+			buttonOff.SetActive(value: true);
+			imageBackgroundButton.color = colorOff;
+		}
+	}
+}

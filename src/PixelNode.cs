@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class PixelNode : MonoBehaviour
+{
+	public SpriteRenderer spr;
+
+	public bool materialChanged;
+
+	public int colorId;
+
+	public int pixelId;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PointCenterInfo : MonoBehaviour
+{
+	public int direction;
+
+	public int posNegBoth;
+}
