@@ -9,6 +9,8 @@ public partial class BtnToggleOptions : MonoBehaviour
 
 	public GameObject buttonOff;
 
+	public Color colorOff;
+
 	public void ChangeButtonState(bool on)
 	{
 		if (on)

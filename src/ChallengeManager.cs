@@ -265,7 +265,7 @@ public class ChallengeManager : MonoBehaviour {
     }
 
 
-    void DailyChallengeReceivedFail(string error)
+    public void DailyChallengeReceivedFail(string error)
     {
         Debug.Log("Get Daily Challenge Json Fail: " + error);
 

@@ -37,6 +37,9 @@ public partial class MenusManager : MonoBehaviour {
 
 	public GameObject gameobjectsDailyOnlyPremium;
 
+	public Color colorCategorySelected;
+	public Color colorCategoryUnselected;
+
 	Animator animatorCategorySelected;
 	Image imageCategorySelected;
 
@@ -285,11 +288,21 @@ public partial class MenusManager : MonoBehaviour {
 	}
 
 	public void PrepareUIToBannerAd() {
-
+		SetBannerRoom(CalculateBannerHeight());
 	}
 
 	public void PrepareUIToNoBannerAd() {
+		SetBannerRoom(0);
+	}
 
+	/// <summary>
+	/// Room under the main menu's list for the banner; the game's bottom menu and the gallery options
+	/// are lifted by as much.
+	/// </summary>
+	void SetBannerRoom(int height) {
+		elementAdsMainMenu.preferredHeight = height;
+		rectMenuBottomGame.anchoredPosition = new Vector2(rectMenuBottomGame.anchoredPosition.x, height);
+		rectGalleryOptions.anchoredPosition = new Vector2(rectGalleryOptions.anchoredPosition.x, height);
 	}
 
 	int CalculateBannerHeight() {

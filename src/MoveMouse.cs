@@ -29,6 +29,9 @@ public partial class MoveMouse : MonoBehaviour {
 	Ray ray;
 	RaycastHit hit;
 
+	Vector3 worldPoint;
+	Vector3 clickPosition;
+
 	Quaternion rotTo;
 
 	Material matChanged;

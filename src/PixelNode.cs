@@ -4,6 +4,8 @@ public class PixelNode : MonoBehaviour
 {
 	public SpriteRenderer spr;
 
+	public Color colorPixel;
+
 	public bool materialChanged;
 
 	public int colorId;

@@ -11,6 +11,7 @@ public partial class ShareManager : MonoBehaviour
     public GameObject alertImageSaved;
     public GameObject imgWatermark;
     public Image imgBackground;
+    public Color[] colorsBackground;
     string TwoStepScreenshotPath;
 
     string urlShare = "https://share.example/app";

@@ -18,6 +18,13 @@ public partial class TutorialManager : MonoBehaviour {
 
     public CanvasGroup canvasTutorial;
 
+    public Color colorPointOn;
+    public Color colorPointOff;
+
+    Vector2 firstPressPos;
+    Vector2 secondPressPos;
+    Vector2 currentSwipe;
+
     [HideInInspector]
     public string[] stringsTutorial = new string[]
         { "Pellizca con dos dedos para acercar o alejar la imagen.",
