@@ -1,0 +1,242 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests
+{
+    /// <summary>The cat's bottom row (8 pixels of the first colour), on screen.</summary>
+    const string BottomRowLeft = "368 788", BottomRowRight = "712 788";
+
+    static Player Open(string picture)
+    {
+        var player = Player.AtMainMenu();
+        player.Do($"press BtnGallery_{picture} ButtonGalleryClicked", "wait 2", "press TutorialManager CloseTutorial");
+        return player;
+    }
+
+    static Vector3 Camera(Player player, string what)
+    {
+        var m = Regex.Match(player.Do("look MainCamera"), what + @" \((\S+), (\S+), (\S+)\)");
+        return new Vector3(float.Parse(m.Groups[1].Value), float.Parse(m.Groups[2].Value), float.Parse(m.Groups[3].Value));
+    }
+
+    static Vector3 CameraPosition(Player player) => Camera(player, "at");
+
+    static void AssertView(Player player, float x, float y, float distance)
+    {
+        Vector3 rotation = Camera(player, "rotation");
+        Assert.Equal(x, rotation.x, 0.5);
+        Assert.Equal(y, rotation.y, 0.5);
+        Assert.Equal(distance, CameraPosition(player).magnitude, 0.5);
+    }
+
+    [Fact]
+    public void Painting2DPictureCountsEachPixelOnceAndWins()
+    {
+        var player = Open("cat");
+        Assert.Contains("Screen_Game", player.Screens());
+        Assert.Equal(32, player.Count("txtCubesLeft"));
+
+        player.Do("tap Pixel(Clone)#2");
+        Assert.Equal(32, player.Count("txtCubesLeft"));
+        player.Do("tap Pixel(Clone)#1", "tap Pixel(Clone)#1");
+        Assert.Equal(31, player.Count("txtCubesLeft"));
+        Assert.Contains("sprite Painted", player.Do("look Pixel(Clone)#1"));
+
+        player.TapAll("Pixel", 64, 3);
+        player.Do("wait 2.1");
+        Assert.Contains("Screen_WinGame", player.Screens());
+        Assert.True(player.Active("FxWin"));
+        Assert.Contains("audio Win playing", player.Do("look AudioChannel2"));
+        Assert.Equal("100%", player.Text("BtnGallery_cat"));
+        Assert.Equal(2, PlayerPrefs.GetInt("status_cat"));
+    }
+
+    [Fact]
+    public void Painting3DPictureRevealsSelectedColourOnlyAndWins()
+    {
+        var player = Open("house");
+        Assert.Contains("camera perspective", player.Do("look MainCamera"));
+        Assert.Equal(6, player.Count("txtCubesLeft"));
+        Assert.Contains("tag CubePixelColor", player.Do("look Cube(Clone)#1"));
+
+        player.Do("tap Cube(Clone)#2");
+        Assert.Equal(6, player.Count("txtCubesLeft"));
+        player.Do("tap Cube(Clone)#1", "tap Cube(Clone)#1");
+        Assert.Equal(5, player.Count("txtCubesLeft"));
+        Assert.Contains("material Colour RGBA(0.800, 0.200, 0.200", player.Do("look Cube(Clone)#1"));
+
+        player.TapAll("Cube", 16, 3);
+        player.Do("wait 2.1");
+        Assert.Contains("Screen_WinGame", player.Screens());
+        Assert.Contains("animator BtnColorComplete", player.Do("look BtnColorGame(Clone)#3"));
+        Assert.Equal("100%", player.Text("BtnGallery_house"));
+    }
+
+    [Fact]
+    public void LeavingKeepsProgressAndContinuingRestoresIt()
+    {
+        var player = Open("house");
+        player.Do("tap Cube(Clone)#1", "tap Cube(Clone)#4", "tap Cube(Clone)#5", "tap Cube(Clone)#8", "key Escape");
+        Assert.Equal("Screen_MainMenu", player.Screens());
+        Assert.Equal("25%", player.Text("BtnGallery_house(Clone)"));
+        Assert.Matches("BtnGallery_house\\(Clone\\)", player.Do("look HolderStarted"));
+
+        player.Do("wait 1", "press BtnGallery_house(Clone) ButtonGalleryClicked", "press GalleryOptionsManager ButtonContinueOrSharing", "wait 1");
+        Assert.Equal(2, player.Count("txtCubesLeft"));
+        Assert.Contains("material Colour", player.Do("look Cube(Clone)#8"));
+        Assert.Contains("material Number1", player.Do("look Cube(Clone)#9"));
+
+        // 2D, left with the game's back button; the percent rounds down: 1 of 64 pixels is 1%
+        player.Do("press GameControlManager ButtonBackToMenu", "wait 1", "press BtnGallery_cat ButtonGalleryClicked", "wait 1", "tap Pixel(Clone)#1");
+        player.Do("press GameControlManager ButtonBackToMenu");
+        Assert.Equal("1%", player.Text("BtnGallery_cat"));
+        player.Do("wait 1", "press BtnGallery_cat ButtonGalleryClicked", "press GalleryOptionsManager ButtonContinueOrSharing", "wait 1");
+        Assert.Equal(31, player.Count("txtCubesLeft"));
+        Assert.Contains("sprite Painted", player.Do("look Pixel(Clone)#1"));
+    }
+
+    [Fact]
+    public void Camera2DPansZoomsWithinBoundsAndCentres()
+    {
+        var player = Open("cat");
+        Assert.Contains("camera orthographic 195.0", player.Do("look MainCamera"));
+        player.Do("down 540 1400", "move 740 1400 0.5", "up", "wait 1");
+        Assert.True(CameraPosition(player).x < -10);
+
+        player.Do("pinch -300");
+        Assert.Contains("camera orthographic 215.0", player.Do("look MainCamera"));
+        player.Do("pinch 4");
+        Assert.Contains("camera orthographic 195.0", player.Do("look MainCamera"));
+
+        player.Do("press MoveMouse ButtonCenterCamera");
+        Assert.Equal(0, CameraPosition(player).x, 2);
+        Assert.Contains("camera orthographic 215.0", player.Do("look MainCamera"));
+    }
+
+    [Fact]
+    public void Camera3DOrbitsZoomsAndChangesViews()
+    {
+        var player = Open("house");
+        AssertView(player, 25, 30, 40);
+
+        player.Do("down 540 1500", "move 590 1500 0.2", "up", "wait 5");
+        Assert.True(System.Math.Abs(Camera(player, "rotation").y - 30) > 1);
+        player.Do("pinch 300");
+        Assert.Equal(30, CameraPosition(player).magnitude, 0.5);
+
+        player.Do("press MainCamera ChangeTargetWithBack TargetMenu", "wait 2.5");
+        AssertView(player, 10, 0, 50);
+
+        player.Do("press MainCamera ChangePosition 40 90 35 TargetPicture", "wait 1.1");
+        AssertView(player, 40, 90, 35);
+
+        player.Do("press MoveMouse ButtonCenterCamera", "wait 1.6");
+        AssertView(player, 25, 30, 40);
+    }
+
+    [Fact]
+    public void SuperPaintOnlyAfterAStillHoldOfOverHalfASecond()
+    {
+        var player = Open("cat");
+        player.Do($"down {BottomRowLeft}", "wait 0.3", $"move {BottomRowRight} 0.3", "up");
+        Assert.Equal(31, player.Count("txtCubesLeft"));
+
+        player.Do("wait 2", "press MoveMouse ButtonCenterCamera");
+        string hold = player.Do($"down {BottomRowLeft}", "wait 0.6", $"move {BottomRowRight} 0.5", "up");
+        Assert.Contains("audio SuperPaint playing", player.Do("look AudioChannel2"));
+        Assert.Equal(24, player.Count("txtCubesLeft"));
+    }
+
+    [Fact]
+    public void BombBlastsAroundTappedPixelIn2D()
+    {
+        var player = Open("cat");
+        player.Do("press MoveMouse ButtonBomb");
+        Assert.True(player.Active("AlertBomb2D"));
+        Assert.Equal(4, player.Count("txtBomb"));
+
+        player.Do("tap Pixel(Clone)#28");
+        Assert.False(player.Active("AlertBomb2D"));
+        Assert.Contains("sprite Painted", player.Do("look Pixel(Clone)#28"));
+        Assert.Contains("sprite Painted", player.Do("look Pixel(Clone)#12"));
+        Assert.DoesNotContain("sprite Painted", player.Do("look Pixel(Clone)#1"));
+        Assert.True(player.Count("txtCubesLeft") < 32);
+    }
+
+    [Fact]
+    public void BombCountsDownAndBlastsAroundTheCursorIn3D()
+    {
+        var player = Open("house");
+        player.Do("press MoveMouse ButtonBomb");
+        Assert.True(player.Active("MouseBomb"));
+        Assert.Equal("4", player.Text("BombCounter"));
+        player.Do("wait 3");
+        Assert.Equal("2", player.Text("BombCounter"));
+        Assert.Contains("material Number", player.Do("look Cube(Clone)#1"));
+
+        player.Do("wait 2.1");
+        Assert.DoesNotContain("material Number", player.Do("look HolderCubes"));
+        Assert.False(player.Active("MouseBomb"));
+        player.Do("wait 2");
+        Assert.Contains("Screen_WinGame", player.Screens());
+    }
+
+    [Fact]
+    public void CubePaintPaintsUpTo25CellsOverSixAndAHalfSeconds()
+    {
+        var player = Open("cat");
+        player.Do("press MoveMouse ButtonCubePaint", "wait 3");
+        Assert.InRange(player.Count("txtCubesLeft"), 8, 31);
+        player.Do("wait 4");
+        Assert.Equal(7, player.Count("txtCubesLeft"));
+        Assert.Equal(4, player.Count("txtCubePaint"));
+
+        player.Do("key Escape", "wait 1", "press BtnGallery_house ButtonGalleryClicked", "wait 2", "press MoveMouse ButtonCubePaint", "wait 7");
+        Assert.Contains("animator BtnColorComplete", player.Do("look BtnColorGame(Clone)#1"));
+        Assert.Equal(6, player.Count("txtCubesLeft"));
+        Assert.Equal(3, player.Count("txtCubePaint"));
+    }
+
+    [Fact]
+    public void NoPowerUpLeftOpensVideoThatGivesOneMore()
+    {
+        var player = Player.AtMainMenu();
+        PlayerPrefs.SetInt("Bombs", 0);
+        PlayerPrefs.SetInt("CubePaint", 0);
+        player.Do("press BtnGallery_cat ButtonGalleryClicked", "wait 1", "press MoveMouse ButtonBomb");
+        Assert.Contains("Screen_Video", player.Screens());
+        player.Do("press MenusManager ButtonVideoPopup");
+        Assert.DoesNotContain("Screen_Video", player.Screens());
+        Assert.Equal((1, 0), (PlayerPrefs.GetInt("Bombs"), PlayerPrefs.GetInt("CubePaint")));
+        Assert.Equal(1, player.Count("txtBomb"));
+
+        player.Do("press MoveMouse ButtonCubePaint", "press MenusManager ButtonVideoPopup");
+        Assert.Equal(1, player.Count("txtCubePaint"));
+    }
+
+    [Fact]
+    public void ShareWritesScreenshotWithWatermarkForNonPremium()
+    {
+        var player = Open("cat");
+        player.TapAll("Pixel", 64, 3);
+        player.Do("wait 2.1", "press MenusManager ButtonShare");
+        Assert.Equal("Screen_GameShare", player.Screens());
+
+        player.Do("press ShareManager SetColorBackground 2");
+        Assert.Contains("RGBA(1.000, 0.900, 0.600", player.Do("look Background"));
+
+        string shared = player.Do("press ShareManager TakeScreenshotAndShareNative");
+        Assert.True(player.Active("Watermark"));
+        Assert.False(player.Active("ShareButtons"));
+        string file = Regex.Match(shared, @"\[NativeShare\] file: (\S+\.png) \| subject: Pixel Art 3D \| text: Look at the picture I coloured! https://share.example/app").Groups[1].Value;
+        var texture = new Texture2D(1, 1);
+        Assert.True(texture.LoadImage(File.ReadAllBytes(file)));
+        Assert.Equal((1080, 1920), (texture.width, texture.height));
+
+        player.Do("wait 3");
+        Assert.False(player.Active("Watermark"));
+        Assert.True(player.Active("ShareButtons"));
+    }
+}
