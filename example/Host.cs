@@ -213,10 +213,10 @@ public sealed class Host
         MeshRenderer m => $"material {m.sharedMaterial?.name ?? "-"} {m.sharedMaterial?.color}",
         Animator a => $"animator {a.playing ?? "-"}",
         AudioSource s => $"audio {s.clip?.name ?? "-"}{(s.isPlaying ? " playing" : "")}",
-        Camera k => k.orthographic ? $"camera orthographic {k.orthographicSize:F1}" : $"camera perspective rotation {k.transform.eulerAngles}",
-        Slider s => $"slider {s.value:F1}",
-        CanvasGroup g => $"alpha {g.alpha:F2}",
-        LayoutElement l => $"height {l.preferredHeight}",
+        Camera k => k.orthographic ? FormattableString.Invariant($"camera orthographic {k.orthographicSize:F1}") : $"camera perspective rotation {k.transform.eulerAngles}",
+        Slider s => FormattableString.Invariant($"slider {s.value:F1}"),
+        CanvasGroup g => FormattableString.Invariant($"alpha {g.alpha:F2}"),
+        LayoutElement l => FormattableString.Invariant($"height {l.preferredHeight}"),
         Transform _ => null,
         _ => c.GetType().Name
     };

@@ -80,11 +80,12 @@ public class GalleryTests
     }
 
     [Fact]
-    public void FinishedPictureOpensColouredForSharing()
+    public void FinishedPicturesOpenColouredForSharing()
     {
         var player = new Player();
         player.Do("wait 6");
         PlayerPrefs.SetInt("status_cat", 2);
+        PlayerPrefs.SetInt("status_house", 2);
         player.Start().Do("wait 6", "press BtnGallery_cat ButtonGalleryClicked");
         Assert.Equal("Share", player.Text("txtContinueOrShare"));
 
@@ -92,6 +93,13 @@ public class GalleryTests
         Assert.Equal("Screen_GameShare", player.Screens());
         Assert.Contains("sprite Painted RGBA(0.600, 0.850, 1.000", player.Do("look Pixel(Clone)#1"));
         Assert.DoesNotContain("tag PixelColor", player.Do("look HolderPixels"));
+
+        player.Do("key Escape", "wait 1", "press BtnGallery_house ButtonGalleryClicked", "press GalleryOptionsManager ButtonContinueOrSharing", "wait 2");
+        Assert.Equal("Screen_GameShare", player.Screens());
+        string cubes = player.Do("look HolderCubes");
+        Assert.DoesNotContain("material Number", cubes);
+        Assert.Contains("material Colour RGBA(0.300, 0.300, 0.800", cubes);
+        Assert.Contains("camera perspective", player.Do("look MainCamera"));
     }
 
     [Fact]

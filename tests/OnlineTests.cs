@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -20,8 +21,11 @@ public class OnlineTests
     [Fact]
     public void LaterStartDownloadsChallengeAndASecondLoadsItFromDisk()
     {
+        var player = new Player();
+        player.Do("wait 6");
         using var server = ChallengeServer.Start();
-        var player = Player.AtMainMenu();
+        player.Start().Do("wait 6");
+        Assert.Equal("Screen_MainMenu", player.Screens());
         foreach (var file in ChallengeFiles) Assert.True(File.Exists(Path.Combine(player.Data, "challenge", file)), file);
         Assert.True(player.Active("BtnDailyChallenge"));
         Assert.Matches("^[0-2][0-9]:[0-5][0-9]$", player.Text("txtBannerLeftTime"));
@@ -32,6 +36,22 @@ public class OnlineTests
         Assert.DoesNotContain("challenge_banner.png", second);
         Assert.Equal("Screen_MainMenu", player.Screens());
         Assert.Contains("image Sprite", player.Do("look imgDailyBanner"));
+    }
+
+    [Fact]
+    public void CountdownAtZeroFetchesTheNextChallengeOnLeavingAGame()
+    {
+        using var server = ChallengeServer.Start();
+        var player = Player.AtMainMenu();
+        string[] left = player.Text("txtBannerLeftTime").Split(':');
+        int minutes = int.Parse(left[0]) * 60 + int.Parse(left[1]);
+        player.Do(Enumerable.Repeat("press ChallengeManager UpdateTimeChallenge", minutes).ToArray());
+        Assert.True(Global.needToUpdateChallenge);
+
+        string left2D = player.Do("press BtnGallery_cat ButtonGalleryClicked", "wait 1", "key Escape", "wait 0.1");
+        Assert.Contains("Daily Challenge: DailyChallengeJson", left2D);
+        Assert.False(Global.needToUpdateChallenge);
+        Assert.Contains("Screen_MainMenu", player.Screens());
     }
 
     [Fact]
@@ -83,18 +103,19 @@ public class OnlineTests
     }
 
     [Fact]
-    public void LeaderboardShowsOneRowAScoreBestFirst()
+    public async System.Threading.Tasks.Task LeaderboardShowsOneRowAScoreBestFirst()
     {
         using var server = ChallengeServer.Start();
         using var http = new HttpClient();
         foreach (var (nick, score) in new[] { ("Bea", 8000), ("Carl", 9500), ("Dora", 7000) }) {
-            http.PostAsync("http://localhost:3005/score", new StringContent($"{{\"nick\":\"{nick}\",\"score\":{score}}}", Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+            var reply = await http.PostAsync("http://localhost:3005/score", new StringContent($"{{\"nick\":\"{nick}\",\"score\":{score}}}", Encoding.UTF8, "application/json"));
+            reply.EnsureSuccessStatusCode();
         }
         var player = Player.AtMainMenu();
         player.Do("press LeaderboardManager ButtonLeaderboard", "wait 0.1");
         Assert.Contains("Screen_Leaderboard", player.Screens());
         var rows = Regex.Matches(player.Do("look HolderBars"), "text \"([^\"]*)\"");
-        Assert.Equal(new[] { "1", "Carl", "9500", "2", "Bea", "8000", "3", "Dora", "7000" }, System.Linq.Enumerable.Select(rows, m => m.Groups[1].Value));
+        Assert.Equal(new[] { "1", "Carl", "9500", "2", "Bea", "8000", "3", "Dora", "7000" }, rows.Select(m => m.Groups[1].Value));
         Assert.Equal("Leaderboard", player.Text("txtLeaderboardTitle"));
     }
 

@@ -18,7 +18,8 @@ public class PlayTests
     static Vector3 Camera(Player player, string what)
     {
         var m = Regex.Match(player.Do("look MainCamera"), what + @" \((\S+), (\S+), (\S+)\)");
-        return new Vector3(float.Parse(m.Groups[1].Value), float.Parse(m.Groups[2].Value), float.Parse(m.Groups[3].Value));
+        float Number(int i) => float.Parse(m.Groups[i].Value, System.Globalization.CultureInfo.InvariantCulture);
+        return new Vector3(Number(1), Number(2), Number(3));
     }
 
     static Vector3 CameraPosition(Player player) => Camera(player, "at");
@@ -95,6 +96,9 @@ public class PlayTests
         player.Do("wait 1", "press BtnGallery_cat ButtonGalleryClicked", "press GalleryOptionsManager ButtonContinueOrSharing", "wait 1");
         Assert.Equal(31, player.Count("txtCubesLeft"));
         Assert.Contains("sprite Painted", player.Do("look Pixel(Clone)#1"));
+
+        player.Do("key Escape");
+        Assert.Contains("[Quit]", player.Do("key Escape"));
     }
 
     [Fact]

@@ -13,6 +13,9 @@ sealed class Player
     public readonly string Data;
     Host host;
 
+    /// <summary>The tests read the English texts, whatever the machine's language.</summary>
+    static Player() => Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
+
     public Player(string data = null)
     {
         Data = data ?? Path.Combine(Path.GetTempPath(), "colour-game-tests", Guid.NewGuid().ToString("N"));

@@ -26,13 +26,14 @@ public class StartTests
     {
         var player = new Player();
         player.Do("wait 6");
+        string language = Environment.GetEnvironmentVariable("LANG");
         Environment.SetEnvironmentVariable("LANG", "es_ES.UTF-8");
         try {
             string menu = player.Start().Do("wait 6", "look");
             Assert.Contains("screens: Screen_MainMenu", menu);
             Assert.Contains("txtMainMenuCategoryChildren: Infantil", menu);
         } finally {
-            Environment.SetEnvironmentVariable("LANG", "C.UTF-8");
+            Environment.SetEnvironmentVariable("LANG", language);
         }
     }
 

@@ -74,11 +74,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, name = texture?.name ?? "Sprite" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = texture.name ?? "Sprite" };
     }
 
     public class Material : Object
@@ -150,17 +146,13 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient();
 
-        internal static byte[] Fetch(string url, out string error)
+        /// <summary>The body; nothing when the address cannot be read or answers with an error.</summary>
+        internal static byte[] Fetch(string url)
         {
-            error = null;
             try {
                 if (url.StartsWith("file:")) return File.ReadAllBytes("/" + url.Substring(5).TrimStart('/'));
-                using var response = client.GetAsync(url).GetAwaiter().GetResult();
-                byte[] data = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-                if (!response.IsSuccessStatusCode) error = "HTTP/1.1 " + (int)response.StatusCode;
-                return data;
-            } catch (Exception e) {
-                error = e.Message;
+                return client.GetByteArrayAsync(url).GetAwaiter().GetResult();
+            } catch (Exception) {
                 return new byte[0];
             }
         }
@@ -168,13 +160,11 @@ namespace UnityEngine
 
     public class WWW : CustomYieldInstruction
     {
-        public readonly byte[] bytes;
-        public readonly string error;
+        readonly byte[] bytes;
 
-        public WWW(string url) => bytes = Web.Fetch(url, out error);
+        public WWW(string url) => bytes = Web.Fetch(url);
 
         public override bool keepWaiting => false;
-        public string text => Encoding.UTF8.GetString(bytes);
         public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(bytes);
     }
 }
@@ -196,7 +186,6 @@ namespace UnityEngine.Networking
     {
         readonly string url;
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-        public string error { get; private set; }
 
         UnityWebRequest(string url) => this.url = url;
 
@@ -204,8 +193,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            downloadHandler.data = Web.Fetch(url, out string e);
-            error = e;
+            downloadHandler.data = Web.Fetch(url);
             return new UnityWebRequestAsyncOperation();
         }
     }
