@@ -54,8 +54,9 @@ public sealed class Host
         Engine.Out = text;
         try {
             Execute(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
-        } catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
-            text.WriteLine("[host] cannot read: " + line);
+        } catch (Exception e) {
+            text.WriteLine("[host] cannot do \"" + line + "\": " + e.Message);
+            Frames(1);
         } finally {
             Engine.Out = output;
         }
@@ -172,8 +173,6 @@ public sealed class Host
             }
             var values = method.m.GetParameters().Select((param, i) => Argument(param.ParameterType, args[i])).ToArray();
             method.m.Invoke(method.c, values);
-        } catch (ArgumentException e) {
-            Engine.Print("[host] " + e.Message);
         } catch (TargetInvocationException e) {
             Engine.Print("[Exception] " + e.InnerException);
         }

@@ -38,8 +38,6 @@ namespace EasyMobile
             IsBannerShown = IsAdRemoved = false;
             InterstitialsShown = 0;
             RewardedAdCompleted = null;
-            RatingDialogContent.Default = new RatingDialogContent();
-            InAppPurchasing.Reset();
         }
 
         public static void ShowBannerAd()

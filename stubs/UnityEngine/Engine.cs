@@ -54,6 +54,8 @@ namespace UnityEngine
             DoozyUI.UIManager.Reset();
             Pixelplacement.Tween.Reset();
             EasyMobile.Advertising.Reset();
+            EasyMobile.InAppPurchasing.Reset();
+            EasyMobile.RatingDialogContent.Default = new EasyMobile.RatingDialogContent();
         }
 
         /// <summary>Every loaded object's Awake and OnEnable, before any Start.</summary>
@@ -231,11 +233,6 @@ namespace UnityEngine
         /// </summary>
         internal static T Clone<T>(T original, Transform parent, Func<(Vector3, Quaternion)> place) where T : Object
         {
-            if (!(original is GameObject) && !(original is Component)) {
-                var asset = original.ShallowCopy();
-                asset.name = original.name + "(Clone)";
-                return (T)asset;
-            }
             GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
             var map = new Dictionary<Object, Object>();
             GameObject copy = CopyTree(source, map);
