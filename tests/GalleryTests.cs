@@ -24,6 +24,8 @@ public class GalleryTests
         Assert.Matches("ImagePremium at", player.Do("look BtnGallery_invader"));
 
         Assert.Matches("BtnGallery_ghost\\(Clone\\)", player.Do("look HolderFavourites"));
+        Assert.Matches("BtnGallery_ghost\\(Clone\\)", player.Do("look HolderFinished"));
+        Assert.False(player.Active("AlertFinished"));
         player.Do("press BtnGallery_ghost(Clone) ButtonGalleryFavouriteClicked");
         Assert.Equal(0, PlayerPrefs.GetInt("favourite_ghost"));
         Assert.DoesNotMatch("BtnGallery_ghost\\(Clone\\)", player.Do("look HolderFavourites"));

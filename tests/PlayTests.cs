@@ -61,6 +61,8 @@ public class PlayTests
         Assert.Contains("camera perspective", player.Do("look MainCamera"));
         Assert.Equal(6, player.Count("txtCubesLeft"));
         Assert.Contains("tag CubePixelColor", player.Do("look Cube(Clone)#1"));
+        Assert.Contains("text \"1\" RGBA(1.000, 1.000, 1.000", player.Do("look BtnColorGame(Clone)#1"));
+        Assert.Contains("text \"2\" RGBA(0.000, 0.000, 0.000", player.Do("look BtnColorGame(Clone)#2"));
 
         player.Do("tap Cube(Clone)#2");
         Assert.Equal(6, player.Count("txtCubesLeft"));
