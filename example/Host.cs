@@ -160,12 +160,25 @@ public sealed class Host
         return found;
     }
 
+    /// <summary>
+    /// Calls that no button of the game makes and that would pass the purchase check: premium comes
+    /// from the store, pictures open through the gallery, the daily challenge from its popup.
+    /// </summary>
+    static bool NoButton(string[] p) =>
+        p[2] == "GlobalPremium" || p[2].StartsWith("LoadLevel") || p[2] == "VideoRewardIsViewed" || p.Contains("Screen_Challenge") && p[2] == "ShowScreen"
+        || p[2] == "ButtonPlayPopupChallenge" && !DoozyUI.UIManager.VisibleScreens.Contains("Screen_Challenge")
+        || p[2] == "ButtonOkName" && !DoozyUI.UIManager.VisibleScreens.Contains("Screen_NameLogin");
+
     /// <summary>A UI button press: a public method of a component on the named active object.</summary>
     static void Press(string[] p)
     {
         try {
             var go = Find(p[1], true);
             string[] args = p.Skip(3).ToArray();
+            if (NoButton(p)) {
+                Engine.Print($"[host] no button shown calls {p[2]}");
+                return;
+            }
             var method = go.GetComponents(typeof(Component)).SelectMany(c => c.GetType().GetMethods().Where(m => m.Name == p[2] && m.GetParameters().Length == args.Length).Select(m => (c, m))).FirstOrDefault();
             if (method.m == null) {
                 Engine.Print($"[host] {p[1]} has no method {p[2]} taking {args.Length} argument(s)");

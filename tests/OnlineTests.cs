@@ -129,6 +129,9 @@ public class OnlineTests
         Assert.Equal("Yearly $29.99 per year", player.Text("txtPremiumBtn03"));
 
         Assert.Contains("not completed: unpaid", player.Do("press PurchaseManager ButtonBuySubscription 2"));
+        Assert.Contains("[host] no button shown calls GlobalPremium", player.Try("press MenusManager GlobalPremium"));
+        Assert.Contains("[host] no button shown calls ButtonPlayPopupChallenge", player.Try("press ChallengeManager ButtonPlayPopupChallenge"));
+        Assert.Contains("[host] no button shown calls LoadLevel", player.Try("press GameControlManager LoadLevel false true challenge_level.json"));
         Assert.Contains("Screen_Subscription_Info", player.Screens());
         Assert.True(Advertising.IsBannerShown);
         Assert.Matches("ImagePremium at", player.Do("look BtnGallery_invader"));

@@ -29,6 +29,9 @@ sealed class Player
         return this;
     }
 
+    /// <summary>A command as it is, without checking what it printed.</summary>
+    public string Try(string command) => host.Run(command);
+
     public string Do(params string[] commands)
     {
         string text = string.Concat(commands.Select(host.Run));
