@@ -260,6 +260,8 @@ public class Game2DControlManager : MonoBehaviour {
         cam.orthographicSize = distance + 80f;
 
         maxZoom = distance + 100;
+        // The pinch zoom goes on from the size shown
+        distance = cam.orthographicSize;
 
         Vector3 posMid = new Vector3(xMid, yMid, 0f);
         // Shifting the holder by the bounds midpoint centres the picture on the world origin,
@@ -572,8 +574,12 @@ public class Game2DControlManager : MonoBehaviour {
 
     /// <summary>
     /// maxZoom is the widest view the pinch clamp allows.
+    /// A drag's glide stops here.
     /// </summary>
     public void RestartCamera() {
+        velocityX = 0f;
+        velocityY = 0f;
+        distance = maxZoom;
         cam.orthographicSize = maxZoom;
         cam.transform.position = new Vector3(0, 0, cam.transform.position.z);
     }

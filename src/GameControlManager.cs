@@ -165,6 +165,8 @@ public class GameControlManager : MonoBehaviour {
         }
 
         holderCubes.position -= (posMin + posMax) / 2f;
+        // The cursor starts on the model's centre, where a bomb dropped before any tap goes off
+        Global.moveMouse.mouseParent.transform.position = Vector3.zero;
 
         Global.rotateWithMouse.ChangeTarget(Global.rotateWithMouse.listTargets[1]);
     }
@@ -354,7 +356,9 @@ public class GameControlManager : MonoBehaviour {
             listProv[i].meshRendererCube.material = listProv[i].matColor;
             listProv[i].materialChanged = true;
 
-            CubeCleared();
+            // Counted in the cube's own colour, which the player may have left meanwhile
+            CubeClearedMultiple(listProv[i].groupId);
+            CheckBtnColorsAfterBomb();
         }
 
         Global.moveMouse.DeactivateCubePaint();
@@ -363,9 +367,15 @@ public class GameControlManager : MonoBehaviour {
     /// <summary>
     /// The game's back button, the back buttons of the share and win screens and the back key: a
     /// picture still being painted keeps its progress, then the level is cleaned and the menu shown.
+    /// A running power-up or win sequence ends with the picture.
     /// </summary>
     public void ButtonBackToMenu() {
         bool isBeingPainted = !Global.isChallengeGame && !isColoured && Global.btnGallerySelected.statusButton != BtnGallery.ButtonGalleryStatus.Completed;
+
+        StopAllCoroutines();
+        Global.game2DControl.StopAllCoroutines();
+        Global.moveMouse.StopPowerUps();
+        fxWin.SetActive(false);
 
         if (Global.isChallengeGame) {
             Global.challengeManager.StopGameChallenge();
@@ -376,6 +386,7 @@ public class GameControlManager : MonoBehaviour {
                 Global.game2DControl.CalculatePercent2D();
             }
             Global.game2DControl.CleanLevel2D();
+            Global.game2DControl.RestartCamera();
         } else {
             if (isBeingPainted) {
                 SaveLevelProgress();
@@ -387,6 +398,9 @@ public class GameControlManager : MonoBehaviour {
         Global.menusManager.HideScreen("Screen_Game");
         Global.menusManager.HideScreen("Screen_GameShare");
         Global.menusManager.HideScreen("Screen_WinGame");
+        Global.menusManager.HideScreen("Screen_Video");
+        Global.tutorialManager.CloseTutorial();
+        Global.menusManager.HideScreen("Screen_Tutorial");
         Global.menusManager.ShowScreen("Screen_MainMenu");
         Global.backButtonManager.ChangeStatusSceneName("MainMenu");
 

@@ -591,6 +591,19 @@ public partial class MoveMouse : MonoBehaviour {
 		Global.soundManager.PlayMusicBackgroundPlay();
 	}
 
+	/// <summary>
+	/// Leaving a picture ends a running power-up: the bomb's countdown or the cube paint stops, and
+	/// the cursor, the alerts and the power-up buttons are ready for the next picture.
+	/// </summary>
+	public void StopPowerUps() {
+		StopAllCoroutines();
+		powerUpBomb = false;
+		mouseHammer.SetActive(true);
+		mouseBomb.SetActive(false);
+		txtAlertBomb2D.SetActive(false);
+		animBackgroundPowerUpBombCounter.gameObject.SetActive(false);
+	}
+
 	public void ButtonCenterCamera() {
 		if (!Global.btnGallerySelected.is2DLevel) {
 			Global.rotateWithMouse.ChangeTarget(Global.rotateWithMouse.listTargets[1]);

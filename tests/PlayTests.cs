@@ -108,17 +108,19 @@ public class PlayTests
     {
         var player = Open("cat");
         Assert.Contains("camera orthographic 195.0", player.Do("look MainCamera"));
-        player.Do("down 540 1400", "move 740 1400 0.5", "up", "wait 1");
-        Assert.True(CameraPosition(player).x < -10);
-
-        player.Do("pinch -300");
+        player.Do("pinch -4");
         Assert.Contains("camera orthographic 215.0", player.Do("look MainCamera"));
-        player.Do("pinch 4");
+        player.Do("pinch 200", "press MoveMouse ButtonCenterCamera", "pinch 4");
         Assert.Contains("camera orthographic 195.0", player.Do("look MainCamera"));
 
-        player.Do("press MoveMouse ButtonCenterCamera");
+        player.Do("down 540 1400", "move 740 1400 0.5", "up", "wait 1");
+        Assert.True(CameraPosition(player).x < -10);
+        player.Do("press MoveMouse ButtonCenterCamera", "wait 1");
         Assert.Equal(0, CameraPosition(player).x, 2);
         Assert.Contains("camera orthographic 215.0", player.Do("look MainCamera"));
+
+        player.Do("down 540 1400", "move 740 1400 0.5", "up", "key Escape", "wait 1", "press BtnGallery_ghost ButtonGalleryClicked", "wait 2");
+        Assert.Equal(0, CameraPosition(player).x, 2);
     }
 
     [Fact]
@@ -174,8 +176,8 @@ public class PlayTests
     [Fact]
     public void BombCountsDownAndBlastsAroundTheCursorIn3D()
     {
-        var player = Open("house");
-        player.Do("press MoveMouse ButtonBomb");
+        var player = Open("cat");
+        player.Do("tap Pixel(Clone)#64", "key Escape", "wait 1", "press BtnGallery_house ButtonGalleryClicked", "wait 2", "press MoveMouse ButtonBomb");
         Assert.True(player.Active("MouseBomb"));
         Assert.Equal("4", player.Text("BombCounter"));
         player.Do("wait 3");
@@ -199,10 +201,40 @@ public class PlayTests
         Assert.Equal(7, player.Count("txtCubesLeft"));
         Assert.Equal(4, player.Count("txtCubePaint"));
 
-        player.Do("key Escape", "wait 1", "press BtnGallery_house ButtonGalleryClicked", "wait 2", "press MoveMouse ButtonCubePaint", "wait 7");
+        // 3D, another colour chosen midway: each cube counts in its own colour
+        player.Do("key Escape", "wait 1", "press BtnGallery_house ButtonGalleryClicked", "wait 2", "press MoveMouse ButtonCubePaint", "wait 2.5",
+            "press BtnColorGame(Clone)#3 OnClickButton", "wait 4.5");
         Assert.Contains("animator BtnColorComplete", player.Do("look BtnColorGame(Clone)#1"));
-        Assert.Equal(6, player.Count("txtCubesLeft"));
+        Assert.Contains("Selector", player.Do("look BtnColorGame(Clone)#3"));
+        Assert.DoesNotContain("BtnColorComplete", player.Do("look BtnColorGame(Clone)#3"));
+        Assert.Equal(4, player.Count("txtCubesLeft"));
         Assert.Equal(3, player.Count("txtCubePaint"));
+    }
+
+    [Fact]
+    public void LeavingEndsARunningPowerUpAndThePopupsOverTheGame()
+    {
+        var player = Player.AtMainMenu();
+        player.Do("press BtnGallery_house ButtonGalleryClicked", "wait 2", "key Escape");
+        Assert.Equal("Screen_MainMenu", player.Screens());
+
+        string Continue(string picture) => player.Do("wait 1", $"press BtnGallery_{picture} ButtonGalleryClicked", "press GalleryOptionsManager ButtonContinueOrSharing", "wait 2");
+        Continue("house");
+        player.Do("press MoveMouse ButtonBomb", "wait 1", "key Escape", "wait 1", "press BtnGallery_cat ButtonGalleryClicked", "wait 5");
+        Assert.Equal(32, player.Count("txtCubesLeft"));
+
+        player.Do("press MoveMouse ButtonBomb", "key Escape");
+        Continue("house");
+        player.Do("tap Cube(Clone)#1", "press MoveMouse ButtonCubePaint", "wait 2", "key Escape");
+        Assert.Equal(4, player.Count("txtCubePaint"));
+        Continue("cat");
+        Assert.False(player.Active("AlertBomb2D"));
+        player.Do("tap Pixel(Clone)#1");
+        Assert.Equal(31, player.Count("txtCubesLeft"));
+
+        PlayerPrefs.SetInt("Bombs", 0);
+        player.Do("press MoveMouse ButtonBomb", "key Escape");
+        Assert.Equal("Screen_MainMenu", player.Screens());
     }
 
     [Fact]
