@@ -150,46 +150,47 @@ public sealed class Host
         Step(Fingers(TouchPhase.Ended, distance, 0));
     }
 
-    /// <summary>NAME or NAME#N: the N-th scene object of that name.</summary>
-    static GameObject Find(string spec, bool activeOnly)
+    /// <summary>NAME or NAME#N: the N-th scene object of that name, or null.</summary>
+    static GameObject Lookup(string spec, bool activeOnly)
     {
         string[] parts = spec.Split('#');
         int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
-        var found = Engine.SceneObjects.Where(g => g.name == parts[0] && (!activeOnly || g.activeInHierarchy)).Skip(n - 1).FirstOrDefault();
-        if (found == null) throw new ArgumentException("no " + (activeOnly ? "active " : "") + "object " + spec);
-        return found;
+        return Engine.SceneObjects.Where(g => g.name == parts[0] && (!activeOnly || g.activeInHierarchy)).Skip(n - 1).FirstOrDefault();
     }
 
-    /// <summary>
-    /// Calls that no button of the game makes and that would pass the purchase check: premium comes
-    /// from the store, pictures open through the gallery, the daily challenge from its popup.
-    /// </summary>
-    static bool NoButton(string[] p) =>
-        p[2] == "GlobalPremium" || p[2].StartsWith("LoadLevel") || p[2] == "VideoRewardIsViewed" || p.Contains("Screen_Challenge") && p[2] == "ShowScreen"
-        || p[2] == "ButtonPlayPopupChallenge" && !DoozyUI.UIManager.VisibleScreens.Contains("Screen_Challenge")
-        || p[2] == "ButtonOkName" && !DoozyUI.UIManager.VisibleScreens.Contains("Screen_NameLogin");
+    static GameObject Find(string spec, bool activeOnly) =>
+        Lookup(spec, activeOnly) ?? throw new ArgumentException("no " + (activeOnly ? "active " : "") + "object " + spec);
 
-    /// <summary>A UI button press: a public method of a component on the named active object.</summary>
+    /// <summary>
+    /// A tap on a shown button of the game (Scene.Buttons): the method that the button calls on a
+    /// component of the named object, with the button's own argument. Anything else is refused.
+    /// </summary>
     static void Press(string[] p)
     {
+        var go = Lookup(p[1], true);
+        string arg = p.Length > 3 ? string.Join(" ", p.Skip(3)) : null;
+        Component target = null;
+        foreach (var (on, name, method, buttonArg) in Scene.Buttons) {
+            var shown = Lookup(on, true);
+            if (go == null || shown == null || method != p[2] || buttonArg != arg) continue;
+            var behaviours = go.GetComponents(typeof(MonoBehaviour));
+            target = name == go.name ? behaviours.FirstOrDefault()
+                : IsUnder(go.transform, shown.transform) ? behaviours.FirstOrDefault(c => c.GetType().Name == name) : null;
+            if (target != null) break;
+        }
+        if (target == null) {
+            Engine.Print($"[host] no button shown calls {p[2]}");
+            return;
+        }
+        var m = target.GetType().GetMethods().First(x => x.Name == p[2] && x.GetParameters().Length == (arg == null ? 0 : 1));
         try {
-            var go = Find(p[1], true);
-            string[] args = p.Skip(3).ToArray();
-            if (NoButton(p)) {
-                Engine.Print($"[host] no button shown calls {p[2]}");
-                return;
-            }
-            var method = go.GetComponents(typeof(Component)).SelectMany(c => c.GetType().GetMethods().Where(m => m.Name == p[2] && m.GetParameters().Length == args.Length).Select(m => (c, m))).FirstOrDefault();
-            if (method.m == null) {
-                Engine.Print($"[host] {p[1]} has no method {p[2]} taking {args.Length} argument(s)");
-                return;
-            }
-            var values = method.m.GetParameters().Select((param, i) => Argument(param.ParameterType, args[i])).ToArray();
-            method.m.Invoke(method.c, values);
+            m.Invoke(target, m.GetParameters().Select(param => Argument(param.ParameterType, arg)).ToArray());
         } catch (TargetInvocationException e) {
             Engine.Print("[Exception] " + e.InnerException);
         }
     }
+
+    static bool IsUnder(Transform t, Transform ancestor) => t != null && (t == ancestor || IsUnder(t.parent, ancestor));
 
     static object Argument(System.Type type, string arg)
     {

@@ -11,6 +11,84 @@ using Kind = BtnGallery.ButtonGalleryType;
 
 static class Scene
 {
+    /// <summary>
+    /// The game's buttons, as the scene's On Click lists hold them: the object a button sits on (it
+    /// can be pressed while that object is shown), the object whose component it calls, the method and
+    /// its fixed argument. A target named by a component type is a button of its own (gallery buttons
+    /// and their copies, palette buttons): any shown object with that component under the object the
+    /// button sits on. Methods that only the game's code calls are no buttons.
+    /// </summary>
+    public static readonly (string on, string target, string method, string arg)[] Buttons = {
+        // Disclaimer: continue, which also hides its screen
+        ("Screen_Disclaimer", "StartFlowManager", "ShowDownloadsAndStart", null),
+        ("Screen_Disclaimer", "MenusManager", "HideScreen", "Screen_Disclaimer"),
+        // Main menu: gallery, daily challenge banner, category tabs, options
+        ("Screen_MainMenu", "BtnGallery", "ButtonGalleryClicked", null),
+        ("Screen_MainMenu", "BtnGallery", "ButtonGalleryFavouriteClicked", null),
+        ("BtnDailyChallenge", "MenusManager", "ButtonPlayDailyChallengeMainMenu", null),
+        ("TabChildren", "MenusManager", "EnterCategory", "ScrollChildren"),
+        ("TabChildren", "MenusManager", "ChangeCategoryColorSelected", "TabChildren"),
+        ("TabMovies", "MenusManager", "EnterCategory", "ScrollMovies"),
+        ("TabMovies", "MenusManager", "ChangeCategoryColorSelected", "TabMovies"),
+        ("TabVideogames", "MenusManager", "EnterCategory", "ScrollVideogames"),
+        ("TabVideogames", "MenusManager", "ChangeCategoryColorSelected", "TabVideogames"),
+        ("Options", "OptionsManager", "ClickButtonOptionShowImagesInCatalog", null),
+        ("Options", "OptionsManager", "ClickButtonOptionVibrationError", null),
+        ("Options", "OptionsManager", "ClickButtonOptionMusicBackground", null),
+        ("Options", "TutorialManager", "StartTutorial", null),
+        ("Options", "MenusManager", "ShowRating", null),
+        ("Options", "OptionsManager", "ClickButtonTermsAndConditions", null),
+        ("Options", "OptionsManager", "ClickButtonPrivacyPolicy", null),
+        ("Options", "OptionsManager", "ClickButtonDetails", null),
+        // Daily challenge popup, nick and leaderboard
+        ("Screen_Challenge", "ChallengeManager", "ButtonPlayPopupChallenge", null),
+        ("Screen_Challenge", "LeaderboardManager", "ButtonLeaderboard", null),
+        ("Screen_Challenge", "MenusManager", "HideScreen", "Screen_Challenge"),
+        ("Screen_NameLogin", "ChallengeManager", "ButtonOkName", "InputNick"),
+        ("Screen_NameLogin", "MenusManager", "HideScreen", "Screen_NameLogin"),
+        ("Screen_Leaderboard", "MenusManager", "HideScreen", "Screen_Leaderboard"),
+        // Subscription
+        ("Screen_Subscription_Info", "PurchaseManager", "ButtonBuySubscription", "0"),
+        ("Screen_Subscription_Info", "PurchaseManager", "ButtonBuySubscription", "1"),
+        ("Screen_Subscription_Info", "PurchaseManager", "ButtonBuySubscription", "2"),
+        ("Screen_Subscription_Info", "OptionsManager", "ClickButtonTermsAndConditions", null),
+        ("Screen_Subscription_Info", "OptionsManager", "ClickButtonPrivacyPolicy", null),
+        ("Screen_Subscription_Info", "OptionsManager", "ClickButtonDetails", null),
+        ("Screen_Subscription_Info", "MenusManager", "HideScreen", "Screen_Subscription_Info"),
+        // Gallery options
+        ("Screen_OptionsGallery", "GalleryOptionsManager", "ButtonContinueOrSharing", null),
+        ("Screen_OptionsGallery", "GalleryOptionsManager", "ButtonRestart", null),
+        ("BtnDelete", "GalleryOptionsManager", "ButtonDelete", null),
+        ("Screen_OptionsGallery", "GalleryOptionsManager", "ButtonBack", null),
+        // Game: palettes, power-ups, centre camera, back
+        ("Screen_Game", "BtnColorGame", "OnClickButton", null),
+        ("Screen_Game", "BtnColorGame2D", "OnClickButton", null),
+        ("BombButton", "MoveMouse", "ButtonBomb", null),
+        ("CubePaintButton", "MoveMouse", "ButtonCubePaint", null),
+        ("Screen_Game", "MoveMouse", "ButtonCenterCamera", null),
+        ("Screen_Game", "GameControlManager", "ButtonBackToMenu", null),
+        // Out of power-ups: a video, or premium
+        ("Screen_Video", "MenusManager", "ButtonVideoPopup", null),
+        ("Screen_Video", "PurchaseManager", "ObtainPriceProducts", null),
+        ("Screen_Video", "MenusManager", "ShowScreen", "Screen_Subscription_Info"),
+        ("Screen_Video", "MenusManager", "HideScreen", "Screen_Video"),
+        // Tutorial: the step dots, close
+        ("Screen_Tutorial", "TutorialManager", "ChangeTutorialStepWithButton", "0"),
+        ("Screen_Tutorial", "TutorialManager", "ChangeTutorialStepWithButton", "1"),
+        ("Screen_Tutorial", "TutorialManager", "ChangeTutorialStepWithButton", "2"),
+        ("Screen_Tutorial", "TutorialManager", "ChangeTutorialStepWithButton", "3"),
+        ("Screen_Tutorial", "TutorialManager", "CloseTutorial", null),
+        // Win and share
+        ("Screen_WinGame", "MenusManager", "ButtonShare", null),
+        ("Screen_WinGame", "GameControlManager", "ButtonBackToMenu", null),
+        ("ShareButtons", "ShareManager", "SetColorBackground", "0"),
+        ("ShareButtons", "ShareManager", "SetColorBackground", "1"),
+        ("ShareButtons", "ShareManager", "SetColorBackground", "2"),
+        ("ShareButtons", "ShareManager", "SetColorBackground", "3"),
+        ("ShareButtons", "ShareManager", "TakeScreenshotAndShareNative", null),
+        ("ShareButtons", "GameControlManager", "ButtonBackToMenu", null)
+    };
+
     /// <summary>Children of UI objects are UI objects, with a RectTransform.</summary>
     static GameObject Obj(string name, Transform parent, bool active = true, bool? ui = null)
     {

@@ -45,7 +45,7 @@ public class OnlineTests
         var player = Player.AtMainMenu();
         string[] left = player.Text("txtBannerLeftTime").Split(':');
         int minutes = int.Parse(left[0]) * 60 + int.Parse(left[1]);
-        player.Do(Enumerable.Repeat("press ChallengeManager UpdateTimeChallenge", minutes).ToArray());
+        for (int i = 0; i < minutes; i++) Global.challengeManager.UpdateTimeChallenge();
         Assert.True(Global.needToUpdateChallenge);
 
         string left2D = player.Do("press BtnGallery_cat ButtonGalleryClicked", "wait 1", "key Escape", "wait 0.1");
@@ -97,7 +97,7 @@ public class OnlineTests
         Assert.Equal(second.ToString(), player.Text("txtBestScoreWinPopup"));
         Assert.Equal(id, PlayerPrefs.GetString("Id"));
 
-        player.Do("press LeaderboardManager ButtonLeaderboard", "wait 0.1");
+        player.Do("key Escape", "wait 1", "press MenusManager ButtonPlayDailyChallengeMainMenu", "press LeaderboardManager ButtonLeaderboard", "wait 0.1");
         Assert.Matches($"text \"1\".*\n.*text \"Anna\".*\n.*text \"{second}\"", player.Do("look HolderBars"));
         Assert.DoesNotMatch("text \"2\"", player.Do("look HolderBars"));
     }
@@ -112,7 +112,9 @@ public class OnlineTests
             reply.EnsureSuccessStatusCode();
         }
         var player = Player.AtMainMenu();
-        player.Do("press LeaderboardManager ButtonLeaderboard", "wait 0.1");
+        player.Do("press MenusManager ButtonPlayDailyChallengeMainMenu");
+        BuyPremium(player);
+        player.Do("press MenusManager ButtonPlayDailyChallengeMainMenu", "press LeaderboardManager ButtonLeaderboard", "wait 0.1");
         Assert.Contains("Screen_Leaderboard", player.Screens());
         var rows = Regex.Matches(player.Do("look HolderBars"), "text \"([^\"]*)\"");
         Assert.Equal(new[] { "1", "Carl", "9500", "2", "Bea", "8000", "3", "Dora", "7000" }, rows.Select(m => m.Groups[1].Value));
@@ -123,18 +125,37 @@ public class OnlineTests
     public void SubscriptionShowsPricesAndTheStoreAnswersUnpaid()
     {
         var player = Player.AtMainMenu();
-        player.Do("press MenusManager ButtonPlayDailyChallengeMainMenu");
+        player.Do("press BtnGallery_invader ButtonGalleryClicked");
         Assert.Equal("3-DAY FREE TRIAL / then $1.99 per week, cancel anytime", player.Text("txtPremiumBtn01"));
         Assert.Equal("Monthly $4.99 per month", player.Text("txtPremiumBtn02"));
         Assert.Equal("Yearly $29.99 per year", player.Text("txtPremiumBtn03"));
 
         Assert.Contains("not completed: unpaid", player.Do("press PurchaseManager ButtonBuySubscription 2"));
-        Assert.Contains("[host] no button shown calls GlobalPremium", player.Try("press MenusManager GlobalPremium"));
-        Assert.Contains("[host] no button shown calls ButtonPlayPopupChallenge", player.Try("press ChallengeManager ButtonPlayPopupChallenge"));
-        Assert.Contains("[host] no button shown calls LoadLevel", player.Try("press GameControlManager LoadLevel false true challenge_level.json"));
-        Assert.Contains("Screen_Subscription_Info", player.Screens());
+        Assert.Equal("Screen_MainMenu, Screen_Subscription_Info", player.Screens());
         Assert.True(Advertising.IsBannerShown);
         Assert.Matches("ImagePremium at", player.Do("look BtnGallery_invader"));
+    }
+
+    [Fact]
+    public void PressRunsOnlyTheGamesShownButtons()
+    {
+        using var server = ChallengeServer.Start();
+        var player = Player.AtMainMenu();
+        player.Do("press BtnGallery_invader ButtonGalleryClicked");
+        Global.nickUser = "abcde";
+        string[] presses = {
+            "AdsManager ShowVideo", "MenusManager ShowScreen Screen_NameLogin", "ChallengeManager ButtonPlayPopupChallenge",
+            "ChallengeManager ButtonOkName InputNick", "ChallengeManager CheckIsScoreIsBetter", "AdsManager DestroyAllAds",
+            "LeaderboardManager ButtonLeaderboard", "MenusManager ButtonVideoPopup", "MoveMouse AddBomb", "MoveMouse ButtonBomb",
+            "MenusManager GlobalPremium", "GameControlManager LoadLevel false true challenge_level.json", "ChallengeManager EnableChallengeMenu",
+            "PurchaseManager ButtonBuySubscription 3", "MenusManager HideScreen Screen_MainMenu"
+        };
+        foreach (string press in presses) {
+            Assert.Contains("[host] no button shown calls " + press.Split(' ')[1], player.Try("press " + press));
+        }
+        Assert.Equal("Screen_MainMenu, Screen_Subscription_Info", player.Screens());
+        Assert.Equal((-1, 5, 0), (PlayerPrefs.GetInt("type_invader", -1), PlayerPrefs.GetInt("Bombs"), PlayerPrefs.GetInt("Score")));
+        Assert.True(Advertising.IsBannerShown && !Global.isPremium);
     }
 
     [Fact]

@@ -134,10 +134,12 @@ public class PlayTests
         player.Do("pinch 300");
         Assert.Equal(30, CameraPosition(player).magnitude, 0.5);
 
-        player.Do("press MainCamera ChangeTargetWithBack TargetMenu", "wait 2.5");
+        Global.rotateWithMouse.ChangeTargetWithBack(Global.rotateWithMouse.listTargets[0]);
+        player.Do("wait 2.5");
         AssertView(player, 10, 0, 50);
 
-        player.Do("press MainCamera ChangePosition 40 90 35 TargetPicture", "wait 1.1");
+        Global.rotateWithMouse.ChangePosition(40, 90, 35, Global.rotateWithMouse.listTargets[1].gameObject);
+        player.Do("wait 1.1");
         AssertView(player, 40, 90, 35);
 
         player.Do("press MoveMouse ButtonCenterCamera", "wait 1.6");
