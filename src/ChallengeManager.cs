@@ -288,9 +288,6 @@ public class ChallengeManager : MonoBehaviour {
             Global.scoreUser = PlayerPrefs.GetInt("Score", 0);
             Global.idUser = PlayerPrefs.GetString("Id", string.Empty);
             Global.nickUser = PlayerPrefs.GetString("Nick", string.Empty);
-
-            txtBannerBestScore.text = Global.scoreUser.ToString();
-            txtPopupBestScore.text = Global.translationManager.translation.main_menu_dailyart_popup_best_score + Global.scoreUser.ToString();
         }
         else
         {
@@ -299,11 +296,6 @@ public class ChallengeManager : MonoBehaviour {
             // entry instead of an update.
             PlayerPrefs.SetInt("Score", 0);
             PlayerPrefs.SetString("Id", string.Empty);
-
-            // These labels still show the Global value from before the reset; it is reloaded from
-            // PlayerPrefs just below.
-            txtBannerBestScore.text = Global.scoreUser.ToString();
-            txtPopupBestScore.text = Global.translationManager.translation.main_menu_dailyart_popup_best_score + Global.scoreUser.ToString();
 
             if (Global.isPremium)
             {
@@ -315,6 +307,8 @@ public class ChallengeManager : MonoBehaviour {
         Global.idUser = PlayerPrefs.GetString("Id", string.Empty);
         Global.nickUser = PlayerPrefs.GetString("Nick", string.Empty);
 
+        txtBannerBestScore.text = Global.scoreUser.ToString();
+        txtPopupBestScore.text = Global.translationManager.translation.main_menu_dailyart_popup_best_score + Global.scoreUser.ToString();
         txtBestScoreLeaderboardPopup.text = Global.scoreUser.ToString();
 
         CalculateTimeNextChallenge();
@@ -338,10 +332,18 @@ public class ChallengeManager : MonoBehaviour {
         hourstime = remainingTime.Hours;
         minutesTime = remainingTime.Minutes;
 
-        txtBannerLeftTime.text = hourstime.ToString("00") + ":" + minutesTime.ToString("00");
-        txtPopupLeftTime.text = Global.translationManager.translation.main_menu_dailyart_popup_next_challenge + hourstime.ToString("00") + ":" + minutesTime.ToString("00");
+        ShowTimeNextChallenge();
 
         Global.myTimer.DoActionInXSeconds(60, UpdateTimeChallenge);
+    }
+
+    /// <summary>
+    /// Both labels show the time left; the popup's after its translated prefix.
+    /// </summary>
+    void ShowTimeNextChallenge()
+    {
+        txtBannerLeftTime.text = hourstime.ToString("00") + ":" + minutesTime.ToString("00");
+        txtPopupLeftTime.text = Global.translationManager.translation.main_menu_dailyart_popup_next_challenge + hourstime.ToString("00") + ":" + minutesTime.ToString("00");
     }
 
     public void UpdateTimeChallenge()
@@ -354,12 +356,8 @@ public class ChallengeManager : MonoBehaviour {
         {
             hourstime--;
             minutesTime = 59;
-            // The labels are refreshed only when the hour rolls over; the popup text loses its
-            // translated prefix here.
-            txtBannerLeftTime.text = hourstime.ToString("00") + ":" + minutesTime.ToString("00");
-            txtPopupLeftTime.text = hourstime.ToString("00") + ":" + minutesTime.ToString("00");
-
         }
+        ShowTimeNextChallenge();
 
         // When it reaches 00:00 the countdown stops rescheduling and flags the challenge for a
         // refresh.

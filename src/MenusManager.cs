@@ -85,8 +85,6 @@ public partial class MenusManager : MonoBehaviour {
 
 		Global.menusManager.UpdateAllCategories();
 
-		Global.challengeManager.UpdateTimeChallenge();
-
 	}
 
 	public void ButtonPlayDailyChallengeMainMenu() {
