@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -23,7 +24,7 @@ public class OnlineTests
     {
         var player = new Player();
         player.Do("wait 6");
-        using var server = ChallengeServer.Start();
+        using var server = ChallengeServer.Start(Player.NewScoresFile());
         player.Start().Do("wait 6");
         Assert.Equal("Screen_MainMenu", player.Screens());
         foreach (var file in ChallengeFiles) Assert.True(File.Exists(Path.Combine(player.Data, "challenge", file)), file);
@@ -41,17 +42,24 @@ public class OnlineTests
     [Fact]
     public void CountdownAtZeroFetchesTheNextChallengeOnLeavingAGame()
     {
-        using var server = ChallengeServer.Start();
+        using var server = ChallengeServer.Start(Player.NewScoresFile());
         var player = Player.AtMainMenu();
-        string[] left = player.Text("txtBannerLeftTime").Split(':');
-        int minutes = int.Parse(left[0]) * 60 + int.Parse(left[1]);
+        PlayerPrefs.SetInt("Score", 9978);
+        player.Start().Do("wait 6");
+        Assert.Equal("9978", player.Text("txtBannerBestScore"));
+        // The saved challenge becomes yesterday's, so the one fetched next is a new challenge
+        PlayerPrefs.SetString("DateLastChallenge", DateTime.Today.AddDays(-1).ToString());
+        int minutes = (int)TimeSpan.Parse(player.Text("txtBannerLeftTime")).TotalMinutes;
         for (int i = 0; i < minutes; i++) Global.challengeManager.UpdateTimeChallenge();
+        Assert.Equal("00:00", player.Text("txtBannerLeftTime"));
         Assert.True(Global.needToUpdateChallenge);
 
         string left2D = player.Do("press BtnGallery_cat ButtonGalleryClicked", "wait 1", "key Escape", "wait 0.1");
         Assert.Contains("Daily Challenge: DailyChallengeJson", left2D);
         Assert.False(Global.needToUpdateChallenge);
         Assert.Contains("Screen_MainMenu", player.Screens());
+        Assert.Equal("0", player.Text("txtBannerBestScore"));
+        Assert.Equal("Best score: 0", player.Text("txtPopupBestScore"));
     }
 
     [Fact]
@@ -65,7 +73,8 @@ public class OnlineTests
     [Fact]
     public void ChallengePlaysUnderNickAndSendsBestScores()
     {
-        using var server = ChallengeServer.Start();
+        string scores = Player.NewScoresFile();
+        using var server = ChallengeServer.Start(scores);
         var player = Player.AtMainMenu();
         player.Do("press MenusManager ButtonPlayDailyChallengeMainMenu");
         Assert.Contains("Screen_Subscription_Info", player.Screens());
@@ -88,7 +97,9 @@ public class OnlineTests
         string id = PlayerPrefs.GetString("Id");
         Assert.True(id.Length > 3);
 
-        // A faster second game: a better score updates the same entry
+        // A faster second game after the server restarted: a better score updates the same entry
+        server.Dispose();
+        using var restarted = ChallengeServer.Start(scores);
         player.Do("key Escape", "wait 1", "press MenusManager ButtonPlayDailyChallengeMainMenu", "press ChallengeManager ButtonPlayPopupChallenge", "wait 1");
         player.TapAll("Cube", 9, 2);
         player.Do("wait 2.1");
@@ -105,7 +116,9 @@ public class OnlineTests
     [Fact]
     public async System.Threading.Tasks.Task LeaderboardShowsOneRowAScoreBestFirst()
     {
-        using var server = ChallengeServer.Start();
+        string scores = Player.NewScoresFile();
+        File.WriteAllText(scores, $"[{{\"_id\":\"old\",\"nick\":\"Eve\",\"score\":9999,\"challenge\":\"challenge-{DateTime.Today.AddDays(-1):yyyyMMdd}\"}}]");
+        using var server = ChallengeServer.Start(scores);
         using var http = new HttpClient();
         foreach (var (nick, score) in new[] { ("Bea", 8000), ("Carl", 9500), ("Dora", 7000) }) {
             var reply = await http.PostAsync("http://localhost:3005/score", new StringContent($"{{\"nick\":\"{nick}\",\"score\":{score}}}", Encoding.UTF8, "application/json"));
@@ -139,7 +152,7 @@ public class OnlineTests
     [Fact]
     public void PressRunsOnlyTheGamesShownButtons()
     {
-        using var server = ChallengeServer.Start();
+        using var server = ChallengeServer.Start(Player.NewScoresFile());
         var player = Player.AtMainMenu();
         player.Do("press BtnGallery_invader ButtonGalleryClicked");
         Global.nickUser = "abcde";
@@ -161,8 +174,9 @@ public class OnlineTests
     [Fact]
     public void CompletedPurchaseMakesThePlayerPremium()
     {
-        using var server = ChallengeServer.Start();
+        using var server = ChallengeServer.Start(Player.NewScoresFile());
         var player = Player.AtMainMenu();
+        TimeSpan left = TimeSpan.Parse(player.Text("txtBannerLeftTime"));
         Assert.Contains("height 145", player.Do("look AdsSpace"));
         Assert.Contains("at (0.00, 145.00)", player.Do("look MenuBottomGame"));
         Assert.False(player.Active("DailyChallengePremium"));
@@ -180,5 +194,16 @@ public class OnlineTests
         Assert.Contains("Screen_Game", player.Screens());
         for (int i = 0; i < 4; i++) player.Do("key Escape", "wait 1", "press BtnGallery_cat ButtonGalleryClicked", "wait 1");
         Assert.Equal(0, Advertising.InterstitialsShown);
+
+        // Still one countdown: a minute off each minute, on both labels
+        player.Do("wait 121");
+        string twoMinutesLater = (left - TimeSpan.FromMinutes(2)).ToString(@"hh\:mm");
+        Assert.Equal(twoMinutesLater, player.Text("txtBannerLeftTime"));
+        Assert.Equal("Next challenge in: " + twoMinutesLater, player.Text("txtPopupLeftTime"));
+
+        // The store keeps the subscription: still premium at a later start
+        player.Start().Do("wait 6");
+        Assert.False(Advertising.IsBannerShown);
+        Assert.True(player.Active("DailyChallengePremium"));
     }
 }

@@ -49,6 +49,9 @@ sealed class Player
         return player;
     }
 
+    /// <summary>A new file for the server stand-in's scores, so that a test starts with none.</summary>
+    public static string NewScoresFile() => Path.Combine(Path.GetTempPath(), "colour-game-scores-" + Guid.NewGuid().ToString("N") + ".json");
+
     public string Screens() => Regex.Match(Do("look"), "screens: (.*)").Groups[1].Value;
 
     /// <summary>The text shown by the named object.</summary>

@@ -88,7 +88,7 @@ public class StartTests
     [Fact]
     public void DebugHarnessLoadsFileLogsAndChecksConnection()
     {
-        using var server = ChallengeServer.Start();
+        using var server = ChallengeServer.Start(Player.NewScoresFile());
         var player = new Player();
         Assert.Contains("JSON OK: {\"listPos\"", player.Do("wait 1"));
         Assert.DoesNotContain("Delegado", player.Do("key Space", "wait 0.9"));

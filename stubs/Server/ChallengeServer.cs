@@ -1,4 +1,5 @@
 // Stand-in for the game's server (daily challenge, its files, scores and leaderboard), not the real server.
+// The scores are kept in a JSON file, each with the challenge it was sent for.
 using System.Globalization;
 using System.Net;
 using System.Text;
@@ -10,15 +11,17 @@ public sealed class ChallengeServer : IDisposable {
     static readonly object Error = new { ok = "error" };
 
     readonly HttpListener listener = new HttpListener();
-    readonly List<ScoreEntry> scores = new List<ScoreEntry>();
+    List<ScoreEntry> scores = new List<ScoreEntry>();
+    string scoresFile;
     readonly object gate = new object();
     readonly string filesDir = Path.Combine(AppContext.BaseDirectory, "ServerFiles");
 
     ChallengeServer() { }
 
-    public static ChallengeServer Start(string prefix = "http://localhost:3005/") {
+    public static ChallengeServer Start(string scoresFile, string prefix = "http://localhost:3005/") {
         if (!prefix.EndsWith('/')) prefix += "/";
-        var server = new ChallengeServer();
+        var server = new ChallengeServer { scoresFile = scoresFile };
+        if (File.Exists(scoresFile)) server.scores = JsonSerializer.Deserialize<List<ScoreEntry>>(File.ReadAllText(scoresFile));
         server.listener.Prefixes.Add(prefix);
         server.listener.Start();
         Task.Run(server.Loop);
@@ -76,7 +79,7 @@ public sealed class ChallengeServer : IDisposable {
                 break;
             case ("GET", "leaderboard"):
                 lock (gate) {
-                    Reply(response, 200, new { ok = "ok", scoresDB = scores.OrderByDescending(s => s.Score).ToArray() });
+                    Reply(response, 200, new { ok = "ok", scoresDB = scores.Where(s => s.Challenge == TodayId()).OrderByDescending(s => s.Score).ToArray() });
                 }
                 break;
             default:
@@ -85,15 +88,19 @@ public sealed class ChallengeServer : IDisposable {
         }
     }
 
+    static string Day() => DateTime.Now.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
+
+    static string TodayId() => "challenge-" + Day();
+
     static object Today() {
         DateTime now = DateTime.Now;
-        string day = now.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
+        string day = Day();
         var level = new {
             _id = "level-" + day, name = "Daily cubes", file = "challenge_level.json",
             img_color = "challenge_color.png", img_bw = "challenge_bw.png"
         };
         var challenge = new {
-            _id = "challenge-" + day, date_start = now.Date.ToString(DateFormat, CultureInfo.InvariantCulture),
+            _id = TodayId(), date_start = now.Date.ToString(DateFormat, CultureInfo.InvariantCulture),
             level, img = "challenge_banner.png"
         };
         return new { ok = "ok", challengeDB = new[] { challenge }, time = now.ToString(DateFormat, CultureInfo.InvariantCulture) };
@@ -113,8 +120,9 @@ public sealed class ChallengeServer : IDisposable {
 
     void AddScore(HttpListenerResponse response, ScoreEntry entry) {
         lock (gate) {
-            var stored = new ScoreEntry { Id = Guid.NewGuid().ToString("N"), Nick = entry.Nick, Score = entry.Score };
+            var stored = new ScoreEntry { Id = Guid.NewGuid().ToString("N"), Nick = entry.Nick, Score = entry.Score, Challenge = TodayId() };
             scores.Add(stored);
+            Save();
             Reply(response, 200, new { ok = "ok", scoreDB = stored });
         }
     }
@@ -128,9 +136,12 @@ public sealed class ChallengeServer : IDisposable {
             }
             stored.Nick = entry.Nick;
             stored.Score = entry.Score;
+            Save();
             Reply(response, 200, new { ok = "ok", scoreDB = stored });
         }
     }
+
+    void Save() => File.WriteAllText(scoresFile, JsonSerializer.Serialize(scores));
 
     static ScoreEntry ReadEntry(HttpListenerRequest request) {
         using var reader = new StreamReader(request.InputStream, Encoding.UTF8);
@@ -154,7 +165,8 @@ public sealed class ChallengeServer : IDisposable {
 
     static void Main(string[] args) {
         string prefix = args.Length > 0 ? args[0] : "http://localhost:3005/";
-        using var server = Start(prefix);
+        string scoresFile = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "scores.json");
+        using var server = Start(scoresFile, prefix);
         Console.WriteLine("Challenge server listening on " + prefix);
         var stop = new ManualResetEvent(false);
         Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };
@@ -166,5 +178,6 @@ public sealed class ChallengeServer : IDisposable {
         [JsonPropertyName("_id")] public string Id { get; set; }
         [JsonPropertyName("nick")] public string Nick { get; set; }
         [JsonPropertyName("score")] public int Score { get; set; }
+        [JsonPropertyName("challenge")] public string Challenge { get; set; }
     }
 }

@@ -1,9 +1,12 @@
 // Stand-in for the EasyMobile plug-in: the store's rating dialog (prints its texts), the ad network
 // (shows nothing, records the banner and the interstitials, reports each rewarded video as watched)
 // and the app store (three subscriptions with prices; it answers unpaid: a purchase never completes
-// and nothing is owned, unless a test's own call to CompleteNextPurchase says otherwise).
+// and nothing is owned, unless a test's own call to CompleteNextPurchase says otherwise; what is owned
+// is kept in a file in the player's data folder, as the device's store account keeps it).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 using UnityEngine;
 
 namespace EasyMobile
@@ -74,15 +77,16 @@ namespace EasyMobile
         static readonly Dictionary<string, string> prices = new Dictionary<string, string> {
             ["premium_weekly"] = "$1.99", ["premium_monthly"] = "$4.99", ["premium_yearly"] = "$29.99"
         };
-        static readonly HashSet<string> owned = new HashSet<string>();
+        static HashSet<string> owned;
         static bool completeNext;
+        static string OwnedFile => Path.Combine(Engine.dataPath, "store_owned.json");
 
         public static event Action<string> PurchaseCompleted;
         public static event Action<string, string> PurchaseFailed;
 
         internal static void Reset()
         {
-            owned.Clear();
+            owned = File.Exists(OwnedFile) ? JsonSerializer.Deserialize<HashSet<string>>(File.ReadAllText(OwnedFile)) : new HashSet<string>();
             completeNext = false;
             PurchaseCompleted = null;
             PurchaseFailed = null;
@@ -97,6 +101,7 @@ namespace EasyMobile
             if (completeNext && prices.ContainsKey(productName)) {
                 completeNext = false;
                 owned.Add(productName);
+                File.WriteAllText(OwnedFile, JsonSerializer.Serialize(owned));
                 Engine.Print("[Store] purchased " + productName);
                 PurchaseCompleted?.Invoke(productName);
             } else {
