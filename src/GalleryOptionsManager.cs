@@ -155,6 +155,8 @@ public class GalleryOptionsManager : MonoBehaviour {
         Global.menusManager.DisableGlobalCanClick1Second();
         Global.btnGallerySelected.ChangeStatus(BtnGallery.ButtonGalleryStatus.WithoutStarting);
         Global.btnGallerySelected.SaveLevelProgress(string.Empty);
+        Global.btnGallerySelected.SavePercent(0);
+        Global.btnGallerySelected.UpdatePercent(0);
         Global.menusManager.UpdateAllCategories();
     }
 
