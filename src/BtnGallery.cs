@@ -206,6 +206,12 @@ public class BtnGallery : MonoBehaviour
 			imageUncoloured.SetActive(value: true);
 			imageTick.SetActive(value: false);
 		}
+		// With "Show images" off neither picture is shown, whatever the status.
+		if (!Global.optionsManager.isShowImagesInCatalog)
+		{
+			imageColored.SetActive(value: false);
+			imageUncoloured.SetActive(value: false);
+		}
 	}
 
 	private void CheckTypeAndUpdate()

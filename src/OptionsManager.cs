@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Holds the three saved toggles; each flag mirrors its button state and a PlayerPrefs key, except
-/// music.
+/// Holds the three saved toggles; each flag mirrors its button state and a PlayerPrefs key.
 /// </summary>
 public class OptionsManager : MonoBehaviour
 {
@@ -30,12 +29,10 @@ public class OptionsManager : MonoBehaviour
     }
 
     private void LoadOptions() {
-        // Missing key defaults to 1, so catalog images start on for a new install.
+        // Missing key defaults to 1, so catalog images and music start on for a new install.
         isShowImagesInCatalog = PlayerPrefs.GetInt("Option_ShowImagesInCatalog", 1) == 1 ? true : false;
         isVibrationError = PlayerPrefs.GetInt("Option_VibrationError", 0) == 1 ? true : false;
-        // Music is always on at launch; the saved "Option_MusicBackground" value is never read
-        // back here.
-        isMusicBackground = true;
+        isMusicBackground = PlayerPrefs.GetInt("Option_MusicBackground", 1) == 1 ? true : false;
     }
 
     /// <summary>
@@ -58,6 +55,8 @@ public class OptionsManager : MonoBehaviour
             optionMusicBackground.ChangeButtonState(true);
         } else {
             optionMusicBackground.ChangeButtonState(false);
+            // The menu music plays on awake, so it is stopped here when the option is off.
+            Global.soundManager.audioChannelBackground.Stop();
         }
     }
 
@@ -70,6 +69,12 @@ public class OptionsManager : MonoBehaviour
             optionShowImagesInCatalog.ChangeButtonState(false);
             PlayerPrefs.SetInt("Option_ShowImagesInCatalog", 0);
         }
+
+        // The buttons show or hide their pictures, then the My-art copies are cloned from them again.
+        for (int i = 0; i < Global.menusManager.listBtnGallery.Count; i++) {
+            Global.menusManager.listBtnGallery[i].CheckStatusAndUpdate();
+        }
+        Global.menusManager.UpdateAllCategories();
 
     }
 
