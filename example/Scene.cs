@@ -193,15 +193,16 @@ static class Scene
         var gallery = Node("Gallery", mainMenu);
         var categories = Node("Categories", gallery);
         var scrolls = new Dictionary<string, Transform>();
+        menus.colorCategorySelected = Color.white;
+        menus.colorCategoryUnselected = new Color(0.6f, 0.6f, 0.6f);
+        // The tabs start unselected; the game selects the first at start.
         foreach (var category in new[] { "children", "movies", "videogames" }) {
             string title = char.ToUpper(category[0]) + category.Substring(1);
-            Img("Tab" + title, categories);
+            Img("Tab" + title, categories).color = menus.colorCategoryUnselected;
             scrolls[category] = Add<Animator>("Scroll" + title, gallery).transform;
         }
         menus.animFirstCategory = scrolls["children"].GetComponent<Animator>();
         menus.imageFirstCategorySelected = categories.GetChild(0).GetComponent<Image>();
-        menus.colorCategorySelected = Color.white;
-        menus.colorCategoryUnselected = new Color(0.6f, 0.6f, 0.6f);
         BtnGallery Picture(string nameLevel, string category, bool is2D, Kind type)
         {
             var b = Add<BtnGallery>("BtnGallery_" + nameLevel, scrolls[category]);
@@ -306,6 +307,7 @@ static class Scene
         tutorial.canvasTutorial = tutorialScreen.gameObject.AddComponent<CanvasGroup>();
         tutorial.colorPointOn = Color.white;
         tutorial.colorPointOff = new Color(0.5f, 0.5f, 0.5f);
+        foreach (var point in tutorial.imagesPointsTutorial) point.color = tutorial.colorPointOff;
 
         // Every other translated text, under the screen its name tells
         var textParents = new (string prefix, Transform parent)[] {
