@@ -34,8 +34,11 @@ namespace UnityEngine
             public int frame;
         }
 
-        /// <summary>Empties the scene and starts loading a new one; the host then builds it and calls EndLoad.</summary>
-        public static void Reset(string persistentDataPath, int seed = 1)
+        /// <summary>
+        /// Empties the scene and starts loading a new one; the host then builds it and calls EndLoad.
+        /// Random is seeded anew at each start, as Unity's is, unless a seed is given.
+        /// </summary>
+        public static void Reset(string persistentDataPath, int? seed = null)
         {
             objects.Clear();
             behaviours.Clear();
@@ -49,7 +52,7 @@ namespace UnityEngine
             dataPath = persistentDataPath;
             Directory.CreateDirectory(dataPath);
             PlayerPrefs.Reload();
-            Random.generator = new System.Random(seed);
+            Random.generator = seed is int s ? new System.Random(s) : new System.Random();
             Input.Feed(new Touch[0], null);
             DoozyUI.UIManager.Reset();
             Pixelplacement.Tween.Reset();
