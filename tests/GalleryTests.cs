@@ -51,6 +51,7 @@ public class GalleryTests
         Assert.Contains("animator ScrollCategory_Enter", player.Do("look ScrollMovies"));
         Assert.Contains("RGBA(1.000, 1.000, 1.000", player.Do("look TabMovies"));
         Assert.Contains("RGBA(0.600, 0.600, 0.600", player.Do("look TabChildren"));
+        Assert.Contains("RGBA(0.600, 0.600, 0.600", player.Do("look TabVideogames"));
 
         player.Do("press MenusManager EnterCategory ScrollMovies");
         Assert.Contains("animator ScrollCategory_Exit", player.Do("look ScrollChildren"));
@@ -74,6 +75,9 @@ public class GalleryTests
         player.Do("press GalleryOptionsManager ButtonDelete");
         Assert.True(player.Active("AlertStarted"));
         Assert.Equal("", PlayerPrefs.GetString("levelSaved_cat"));
+        Assert.Equal("0%", player.Text("BtnGallery_cat"));
+        player.Start().Do("wait 6");
+        Assert.Equal("0%", player.Text("BtnGallery_cat"));
 
         player.Do("wait 1", "press BtnGallery_cat ButtonGalleryClicked", "wait 1", "tap Pixel(Clone)#1", "key Escape", "wait 1");
         player.Do("press BtnGallery_cat ButtonGalleryClicked", "press GalleryOptionsManager ButtonRestart", "wait 1");

@@ -41,16 +41,21 @@ public class StartTests
     public void OptionsToggleSavedFlagsMusicAndOpenLinks()
     {
         var player = Player.AtMainMenu();
-        player.Do("press OptionsManager ClickButtonOptionMusicBackground");
+        player.Do("press BtnGallery_cat ButtonGalleryFavouriteClicked", "press OptionsManager ClickButtonOptionMusicBackground");
         Assert.DoesNotContain("playing", player.Do("look AudioChannelBackground"));
-        Assert.Contains("On (inactive)", player.Do("look ToggleMusic"));
-        player.Do("press OptionsManager ClickButtonOptionMusicBackground");
-        Assert.Contains("MusicMenu playing", player.Do("look AudioChannelBackground"));
-
         Assert.Contains("[Vibrate]", player.Do("press OptionsManager ClickButtonOptionVibrationError"));
         player.Do("press OptionsManager ClickButtonOptionShowImagesInCatalog");
         Assert.Equal((1, 0), (PlayerPrefs.GetInt("Option_VibrationError"), PlayerPrefs.GetInt("Option_ShowImagesInCatalog")));
         Assert.Contains("RGBA(0.600, 0.600, 0.600", player.Do("look ToggleShowImages"));
+        Assert.DoesNotMatch("Image(Colored|Uncoloured) at", player.Do("look BtnGallery_cat", "look HolderFavourites"));
+
+        player.Start().Do("wait 6");
+        Assert.DoesNotContain("playing", player.Do("look AudioChannelBackground"));
+        Assert.Contains("On (inactive)", player.Do("look ToggleMusic"));
+        Assert.DoesNotMatch("Image(Colored|Uncoloured) at", player.Do("look BtnGallery_cat", "look HolderFavourites"));
+        player.Do("press OptionsManager ClickButtonOptionMusicBackground", "press OptionsManager ClickButtonOptionShowImagesInCatalog");
+        Assert.Contains("MusicMenu playing", player.Do("look AudioChannelBackground"));
+        Assert.Matches("ImageUncoloured at", player.Do("look HolderFavourites"));
 
         Assert.Contains("[OpenURL] https://app-info.example/terms", player.Do("press OptionsManager ClickButtonTermsAndConditions"));
         Assert.Contains("[OpenURL] https://app-info.example/privacy-policy", player.Do("press OptionsManager ClickButtonPrivacyPolicy"));
@@ -63,6 +68,7 @@ public class StartTests
         var player = Player.AtMainMenu();
         player.Do("press TutorialManager StartTutorial");
         Assert.StartsWith("Pinch", player.Text("txtTutorial"));
+        Assert.Contains("RGBA(0.500, 0.500, 0.500", player.Do("look Point2"));
 
         player.Do("down 900 1000", "move 300 1000", "up", "wait 1");
         Assert.StartsWith("Touch and drag", player.Text("txtTutorial"));
