@@ -112,7 +112,7 @@ public class ChallengeManager : MonoBehaviour {
         txtBestScoreWinPopup.text = Global.scoreUser.ToString();
         txtBestScoreLeaderboardPopup.text = Global.scoreUser.ToString();
         txtBannerBestScore.text = Global.scoreUser.ToString();
-        txtPopupBestScore.text = Global.scoreUser.ToString();
+        txtPopupBestScore.text = Global.translationManager.translation.main_menu_dailyart_popup_best_score + Global.scoreUser.ToString();
 
         // A strictly greater score is needed, so an equal score is neither saved nor sent.
         if (score>Global.scoreUser)
@@ -123,7 +123,7 @@ public class ChallengeManager : MonoBehaviour {
             PlayerPrefs.SetInt("Score", score);
 
             txtBannerBestScore.text = Global.scoreUser.ToString();
-            txtPopupBestScore.text = Global.scoreUser.ToString();
+            txtPopupBestScore.text = Global.translationManager.translation.main_menu_dailyart_popup_best_score + Global.scoreUser.ToString();
 
             RegisterScore();
 

@@ -592,12 +592,14 @@ public partial class MoveMouse : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Leaving a picture ends a running power-up: the bomb's countdown or the cube paint stops, and
-	/// the cursor, the alerts and the power-up buttons are ready for the next picture.
+	/// Leaving a picture ends a running power-up: the bomb's countdown, the cube paint or a super
+	/// paint stops, and the cursor, the alerts and the power-up buttons are ready for the next picture.
 	/// </summary>
 	public void StopPowerUps() {
 		StopAllCoroutines();
 		powerUpBomb = false;
+		superPaint = false;
+		clickTime = 1e+10f;
 		mouseHammer.SetActive(true);
 		mouseBomb.SetActive(false);
 		txtAlertBomb2D.SetActive(false);

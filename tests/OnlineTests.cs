@@ -106,6 +106,7 @@ public class OnlineTests
         int second = player.Count("txtScoreWinPopup");
         Assert.True(second > first);
         Assert.Equal(second.ToString(), player.Text("txtBestScoreWinPopup"));
+        Assert.Equal($"Best score: {second}", player.Text("txtPopupBestScore"));
         Assert.Equal(id, PlayerPrefs.GetString("Id"));
 
         player.Do("key Escape", "wait 1", "press MenusManager ButtonPlayDailyChallengeMainMenu", "press LeaderboardManager ButtonLeaderboard", "wait 0.1");

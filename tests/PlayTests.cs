@@ -150,13 +150,18 @@ public class PlayTests
     public void SuperPaintOnlyAfterAStillHoldOfOverHalfASecond()
     {
         var player = Open("cat");
-        player.Do($"down {BottomRowLeft}", "wait 0.3", $"move {BottomRowRight} 0.3", "up");
+        // A hold cut short by leaving the picture leaves no super paint for the next quick drag
+        player.Do("down 368 837", "wait 0.6", "key Escape", "wait 0.3", "up", "wait 1", "press BtnGallery_cat ButtonGalleryClicked", "press GalleryOptionsManager ButtonContinueOrSharing", "wait 2");
+        player.Do("down 466 837", "wait 0.1", "move 400 788 0.1", $"move {BottomRowRight} 0.3", "up");
         Assert.Equal(31, player.Count("txtCubesLeft"));
+
+        player.Do("press MoveMouse ButtonCenterCamera", $"down {BottomRowLeft}", "wait 0.3", $"move {BottomRowRight} 0.3", "up");
+        Assert.Equal(30, player.Count("txtCubesLeft"));
 
         player.Do("wait 2", "press MoveMouse ButtonCenterCamera");
         string hold = player.Do($"down {BottomRowLeft}", "wait 0.6", $"move {BottomRowRight} 0.5", "up");
         Assert.Contains("audio SuperPaint playing", player.Do("look AudioChannel2"));
-        Assert.Equal(24, player.Count("txtCubesLeft"));
+        Assert.Equal(23, player.Count("txtCubesLeft"));
     }
 
     [Fact]
