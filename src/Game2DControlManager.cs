@@ -306,10 +306,11 @@ public class Game2DControlManager : MonoBehaviour {
         for (int i = 0; i < listGroupsPixels.Count; i++) {
             GameObject goBtn = Instantiate(btnColor2DPrefab, holderBtnColors2DGame);
             BtnColorGame2D btnColorGame2D = goBtn.GetComponent<BtnColorGame2D>();
-            btnColorGame2D.txtButton.text = (i + 1).ToString();
+            // The button shows its color's number, as the pixels do
+            btnColorGame2D.txtButton.text = (listGroupsPixels[i].indexColor + 1).ToString();
             btnColorGame2D.txtButton.color = Global.gameControl.ReturnColorTxt(listColors[listGroupsPixels[i].indexColor]);
             btnColorGame2D.img.color = listColors[listGroupsPixels[i].indexColor];
-            btnColorGame2D.groupId = listGroupsPixels[i].indexColor;
+            btnColorGame2D.groupId = i;
             listBtnColorsGame2D.Add(btnColorGame2D);
         }
     }
@@ -424,20 +425,24 @@ public class Game2DControlManager : MonoBehaviour {
 
     public void PixelCleared(PixelNode pix) {
 
+        // The pixel's group and its button stand at the same place in their lists, which skip the
+        // colors that no pixel uses.
+        int indexGroup = listGroupsPixels.FindIndex(group => group.indexColor == pix.colorId);
+
         // Cube Cleared
-        listGroupsPixels[pix.colorId].countPixels--;
+        listGroupsPixels[indexGroup].countPixels--;
 
         // Button UI
-        Global.gameControl.txtCubesLeft.text = listGroupsPixels[pix.colorId].countPixels.ToString();
+        Global.gameControl.txtCubesLeft.text = listGroupsPixels[indexGroup].countPixels.ToString();
 
-        if (listGroupsPixels[pix.colorId].countPixels == 0) {
+        if (listGroupsPixels[indexGroup].countPixels == 0) {
 
             // Complete Button UI
-            listBtnColorsGame2D[pix.colorId].ColorComplete();
+            listBtnColorsGame2D[indexGroup].ColorComplete();
             // Searching starts at this same button, which is now complete, so the next unfinished
             // color after it is chosen, wrapping to the start. When none is left, the
             // game-finished coroutine runs.
-            SelectNextColorBtn(listBtnColorsGame2D[pix.colorId]);
+            SelectNextColorBtn(listBtnColorsGame2D[indexGroup]);
         }
     }
 
@@ -565,9 +570,8 @@ public class Game2DControlManager : MonoBehaviour {
 
             // Complete
             if (count == 0) {
-                // This button lookup uses indexColor as a position in the button list, with the
-                // same requirement as in PixelCleared.
-                listBtnColorsGame2D[listGroupsPixels[i].indexColor].ColorComplete();
+                // The group's button stands at the group's place in the button list.
+                listBtnColorsGame2D[i].ColorComplete();
             }
         }
     }

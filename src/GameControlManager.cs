@@ -187,10 +187,12 @@ public class GameControlManager : MonoBehaviour {
         for (int i = 0; i < listGroupsCubes.Count; i++) {
             GameObject goBtn = Instantiate(btnColorPrefab, holderBtnColorsGame);
             BtnColorGame btnColorGame = goBtn.GetComponent<BtnColorGame>();
-            btnColorGame.txtButton.text = (i + 1).ToString();
+            // The button shows its colour's number, as the cubes do
+            btnColorGame.txtButton.text = (listGroupsCubes[i].indexColor + 1).ToString();
             btnColorGame.txtButton.color = ReturnColorTxt(listGroupsCubes[i].colorGroup);
             btnColorGame.img.color = listGroupsCubes[i].colorGroup;
-            btnColorGame.groupId = listGroupsCubes[i].indexColor;
+            // A group's button stands at its place in the list, which skips the unused colours
+            btnColorGame.groupId = i;
             listBtnColorsGame.Add(btnColorGame);
         }
     }
@@ -251,7 +253,8 @@ public class GameControlManager : MonoBehaviour {
     }
 
     public void SelectLastGroupSelected() {
-        SelectGroupColorById(groupCubesSelected.indexColor, listBtnColorsGame[groupCubesSelected.indexColor].rect);
+        int indexGroup = listGroupsCubes.IndexOf(groupCubesSelected);
+        SelectGroupColorById(indexGroup, listBtnColorsGame[indexGroup].rect);
     }
 
     /// <summary>
@@ -301,14 +304,15 @@ public class GameControlManager : MonoBehaviour {
         txtCubesLeft.text = groupCubesSelected.countCubes.ToString();
 
         if (groupCubesSelected.countCubes == 0) {
-            BtnColorGame btnGroup = listBtnColorsGame[groupCubesSelected.indexColor];
+            BtnColorGame btnGroup = listBtnColorsGame[listGroupsCubes.IndexOf(groupCubesSelected)];
             btnGroup.ColorComplete();
             SelectNextColorBtn(btnGroup);
         }
     }
 
     public void CubeClearedMultiple(int groupId) {
-        listGroupsCubes[groupId].countCubes--;
+        // A cube's groupId is its colour
+        listGroupsCubes.Find(group => group.indexColor == groupId).countCubes--;
     }
 
     public void CheckBtnColorsAfterBomb() {
@@ -318,7 +322,7 @@ public class GameControlManager : MonoBehaviour {
             }
         }
 
-        BtnColorGame btnSelected = listBtnColorsGame[groupCubesSelected.indexColor];
+        BtnColorGame btnSelected = listBtnColorsGame[listGroupsCubes.IndexOf(groupCubesSelected)];
         if (btnSelected.complete) {
             SelectNextColorBtn(btnSelected);
         } else {
@@ -485,7 +489,7 @@ public class GameControlManager : MonoBehaviour {
             listGroupsCubes[i].countCubes = listGroupsCubes[i].cubes.FindAll(cube => !cube.materialChanged).Count;
 
             if (listGroupsCubes[i].countCubes == 0) {
-                listBtnColorsGame[listGroupsCubes[i].indexColor].ColorComplete();
+                listBtnColorsGame[i].ColorComplete();
             }
         }
     }

@@ -76,7 +76,7 @@ public partial class MoveMouse : MonoBehaviour {
 				ray = cam.ScreenPointToRay(Input.mousePosition);
 				worldPoint = cam.ScreenToWorldPoint(mousePoint);
 
-				if (Physics.Raycast(ray, out hit, 1 << LayerMask.NameToLayer("Pixels"))) 
+				if (Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("Pixels"))) 
 				{
 
 					// Only coloured cubes and pixels get revealed and arm the hold timer.
@@ -164,7 +164,7 @@ public partial class MoveMouse : MonoBehaviour {
 					ray = cam.ScreenPointToRay(Input.mousePosition);
 					worldPoint = cam.ScreenToWorldPoint(mousePoint);
 
-					if (Physics.Raycast(ray, out hit, 1 << LayerMask.NameToLayer("Pixels"))) {
+					if (Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("Pixels"))) {
 
 						switch (hit.collider.tag) {
 						case "CubePixelColor":
@@ -227,7 +227,7 @@ public partial class MoveMouse : MonoBehaviour {
 							ray = cam.ScreenPointToRay(Input.mousePosition);
 							worldPoint = cam.ScreenToWorldPoint(mousePoint);
 
-							if (Physics.Raycast(ray, out hit, 1 << LayerMask.NameToLayer("Pixels"))) 
+							if (Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("Pixels"))) 
 							{
 
 								switch (hit.collider.tag) {

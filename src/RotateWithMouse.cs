@@ -92,8 +92,8 @@ public class RotateWithMouse : MonoBehaviour
                 // Find the difference in the distances between each frame.
                 float deltaMagnitudeDiff = prevTouchDeltaMag - touchDeltaMag;
                 distance += deltaMagnitudeDiff * zoomSpeed;
-                // Clamps to 30..60 rather than distanceMin/distanceMax.
-                distance = Mathf.Clamp(distance, 30f, 60f);
+                // Kept within the limits of the target's view, set in ChangeTarget.
+                distance = Mathf.Clamp(distance, distanceMin, distanceMax);
             }
 
 
@@ -151,13 +151,14 @@ public class RotateWithMouse : MonoBehaviour
     }
 
     IEnumerator ChangeTargetWithBackCoroutine(TargetCamera tc) {
-        // Wraps Y to within -360..360 so the shortest-turn test below compares like ranges.
-        rotationYAxis = rotationYAxis % 360;
+        // Wraps Y to within -180..180, so that the nearer of the target's angle and its 360-shifted
+        // twin below is the shortest turn.
+        rotationYAxis = Mathf.Repeat(rotationYAxis + 180f, 360f) - 180f;
         Tween.Value(distance, distance + .5f, HandleTweenDistance, 0.75f, 0f, Tween.EaseInOut, Tween.LoopType.None, null, null, true);
         float angleSet = 0f;
         if (tc.yRotation >= 0f) {
-            // Picks the nearer of tc.yRotation and its 360-shifted twin; e.g. at 350 toward 10 it
-            // aims for 370? No: it compares 10 with -350 and chooses 10.
+            // Picks the nearer of tc.yRotation and its 360-shifted twin; e.g. at 350, wrapped to
+            // -10, toward 10 it compares 10 with -350 and chooses 10.
             float distanceForward = Vector2.Distance(new Vector2(0f, rotationYAxis), new Vector2(0f, tc.yRotation));
             float distanceBack = Vector2.Distance(new Vector2(0f, rotationYAxis), new Vector2(0f, -360f + tc.yRotation));
             if (distanceForward <= distanceBack) {

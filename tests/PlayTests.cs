@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -13,6 +14,24 @@ public class PlayTests
         var player = Player.AtMainMenu();
         player.Do($"press BtnGallery_{picture} ButtonGalleryClicked", "wait 2", "press TutorialManager CloseTutorial");
         return player;
+    }
+
+    /// <summary>The picture with a first palette colour that no cell uses: the first button shows the
+    /// first cell's number, each cell counts in its own colour and the picture is won.</summary>
+    static void PlayWithUnusedColour(string folder, string picture, string button, string cell, int cells, int firstColour)
+    {
+        string path = Path.Combine(Application.streamingAssetsPath, folder, picture);
+        string level = Regex.Replace(File.ReadAllText(path + ".json"), "\"c\":(\\d+)", m => "\"c\":" + (int.Parse(m.Groups[1].Value) + 1));
+        File.WriteAllText(path + "_unused.json", level.Replace("\"listColors\":[", "\"listColors\":[{\"r\":0,\"g\":0,\"b\":0},"));
+        var player = Player.AtMainMenu();
+        Engine.SceneObjects.First(go => go.name == "BtnGallery_" + picture).GetComponent<BtnGallery>().nameLevel = picture + "_unused";
+        player.Do($"press BtnGallery_{picture} ButtonGalleryClicked", "wait 2", "press TutorialManager CloseTutorial");
+        Assert.Contains("text \"2\"", player.Do($"look {button}(Clone)#1"));
+        player.Do($"tap {cell}(Clone)#1");
+        Assert.Equal(firstColour - 1, player.Count("txtCubesLeft"));
+        player.TapAll(cell, cells, 3);
+        player.Do("wait 2.1");
+        Assert.Contains("Screen_WinGame", player.Screens());
     }
 
     static Vector3 Camera(Player player, string what)
@@ -52,6 +71,9 @@ public class PlayTests
         Assert.Contains("audio Win playing", player.Do("look AudioChannel2"));
         Assert.Equal("100%", player.Text("BtnGallery_cat"));
         Assert.Equal(2, PlayerPrefs.GetInt("status_cat"));
+
+        // A palette colour that no pixel uses has no button
+        PlayWithUnusedColour("Levels2D/children", "cat", "BtnColor2D", "Pixel", 64, 32);
     }
 
     [Fact]
@@ -75,6 +97,8 @@ public class PlayTests
         Assert.Contains("Screen_WinGame", player.Screens());
         Assert.Contains("animator BtnColorComplete", player.Do("look BtnColorGame(Clone)#3"));
         Assert.Equal("100%", player.Text("BtnGallery_house"));
+
+        PlayWithUnusedColour("Levels/children", "house", "BtnColorGame", "Cube", 16, 6);
     }
 
     [Fact]
@@ -134,8 +158,11 @@ public class PlayTests
         player.Do("pinch 300");
         Assert.Equal(30, CameraPosition(player).magnitude, 0.5);
 
+        // From 210 to the menu's 0 the short way, through 285 halfway
         Global.rotateWithMouse.ChangeTargetWithBack(Global.rotateWithMouse.listTargets[0]);
-        player.Do("wait 2.5");
+        player.Do("wait 1.1");
+        Assert.InRange(Camera(player, "rotation").y, 210, 360);
+        player.Do("wait 1.4");
         AssertView(player, 10, 0, 50);
 
         Global.rotateWithMouse.ChangePosition(40, 90, 35, Global.rotateWithMouse.listTargets[1].gameObject);

@@ -390,7 +390,7 @@ namespace UnityEngine
 
     public static class LayerMask
     {
-        /// <summary>"Pixels" is layer 8: the scripts pass 1 << 8 = 256 where Unity takes the ray's length.</summary>
+        /// <summary>"Pixels" is layer 8, the layer of the pixels and cubes.</summary>
         public static int NameToLayer(string layerName) => layerName == "Pixels" ? 8 : layerName == "Default" ? 0 : -1;
     }
 

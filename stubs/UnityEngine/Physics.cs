@@ -138,13 +138,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The nearest box collider on the ray within maxDistance.</summary>
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
+        /// <summary>The nearest box collider on the ray within maxDistance, on a layer of layerMask.</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -1)
         {
             hitInfo = default;
             bool found = false;
             foreach (var box in Colliders()) {
-                if (box.Raycast(ray, out float distance, out Vector3 normal) && distance <= maxDistance && (!found || distance < hitInfo.distance)) {
+                if ((layerMask & (1 << box.gameObject.layer)) != 0 && box.Raycast(ray, out float distance, out Vector3 normal) && distance <= maxDistance && (!found || distance < hitInfo.distance)) {
                     hitInfo = new RaycastHit { collider = box, distance = distance, normal = normal, point = ray.origin + ray.direction * distance };
                     found = true;
                 }
