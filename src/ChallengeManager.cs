@@ -491,6 +491,7 @@ public class ChallengeManager : MonoBehaviour {
         // image.
         Texture2D texLoaded = new Texture2D(256, 256);
         www.LoadImageIntoTexture(texLoaded);
+        www.Dispose();
         Sprite imgLoaded = Sprite.Create(texLoaded, new Rect(0, 0, texLoaded.width, texLoaded.height), new Vector2(0.5F, 0.5F));
         img.sprite = imgLoaded;
 

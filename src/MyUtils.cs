@@ -40,11 +40,17 @@ public static class MyUtils
 		if (filePath.Contains("://") || filePath.Contains(":///"))
 		{
 			Debug.Log("UNITY:" + Environment.NewLine + filePath);
-			UnityWebRequest www = UnityWebRequest.Get(filePath);
-			yield return www.SendWebRequest();
-			// A failed request is not checked here, so it ends up in the empty-data branch or
-			// gives error text.
-			dataAsJson = www.downloadHandler.text;
+			using (UnityWebRequest www = UnityWebRequest.Get(filePath))
+			{
+				yield return www.SendWebRequest();
+				// A failed request reports its error, not the text of an error page.
+				if (www.isNetworkError || www.isHttpError)
+				{
+					MyUtils.OnJsonLoadFail(www.error);
+					yield break;
+				}
+				dataAsJson = www.downloadHandler.text;
+			}
 		}
 		else
 		{
@@ -72,9 +78,16 @@ public static class MyUtils
 		if (filePath.Contains("://") || filePath.Contains(":///"))
 		{
 			Debug.Log("UNITY:" + Environment.NewLine + filePath);
-			UnityWebRequest www = UnityWebRequest.Get(filePath);
-			yield return www.SendWebRequest();
-			dataAsJson = www.downloadHandler.text;
+			using (UnityWebRequest www = UnityWebRequest.Get(filePath))
+			{
+				yield return www.SendWebRequest();
+				if (www.isNetworkError || www.isHttpError)
+				{
+					callbackFail(www.error);
+					yield break;
+				}
+				dataAsJson = www.downloadHandler.text;
+			}
 		}
 		else
 		{
@@ -100,9 +113,16 @@ public static class MyUtils
 		if (filePath.Contains("://") || filePath.Contains(":///"))
 		{
 			Debug.Log("UNITY:" + Environment.NewLine + filePath);
-			UnityWebRequest www = UnityWebRequest.Get(filePath);
-			yield return www.SendWebRequest();
-			dataAsJson = www.downloadHandler.text;
+			using (UnityWebRequest www = UnityWebRequest.Get(filePath))
+			{
+				yield return www.SendWebRequest();
+				if (www.isNetworkError || www.isHttpError)
+				{
+					callbackFail(www.error);
+					yield break;
+				}
+				dataAsJson = www.downloadHandler.text;
+			}
 		}
 		else
 		{

@@ -146,26 +146,35 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient();
 
-        /// <summary>The body; nothing when the address cannot be read or answers with an error.</summary>
-        internal static byte[] Fetch(string url)
+        internal static byte[] Fetch(string url) => Fetch(url, out _, out _);
+
+        /// <summary>The body; nothing and the error when the address cannot be read, or answers with an
+        /// error status (httpError).</summary>
+        internal static byte[] Fetch(string url, out string error, out bool httpError)
         {
+            (error, httpError) = (null, false);
             try {
                 if (url.StartsWith("file:")) return File.ReadAllBytes("/" + url.Substring(5).TrimStart('/'));
                 return client.GetByteArrayAsync(url).GetAwaiter().GetResult();
-            } catch (Exception) {
-                return new byte[0];
+            } catch (HttpRequestException e) when (e.StatusCode != null) {
+                (error, httpError) = ($"HTTP/1.1 {(int)e.StatusCode} {e.StatusCode}", true);
+            } catch (Exception e) {
+                error = e.Message;
             }
+            return new byte[0];
         }
     }
 
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
-        readonly byte[] bytes;
+        byte[] bytes;
 
         public WWW(string url) => bytes = Web.Fetch(url);
 
         public override bool keepWaiting => false;
         public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(bytes);
+        /// <summary>Lets go of the downloaded bytes.</summary>
+        public void Dispose() => bytes = null;
     }
 }
 
@@ -182,10 +191,13 @@ namespace UnityEngine.Networking
         public override bool keepWaiting => false;
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         readonly string url;
-        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
+        public DownloadHandler downloadHandler { get; private set; } = new DownloadHandler();
+        public string error { get; private set; }
+        public bool isHttpError { get; private set; }
+        public bool isNetworkError => error != null && !isHttpError;
 
         UnityWebRequest(string url) => this.url = url;
 
@@ -193,8 +205,12 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            downloadHandler.data = Web.Fetch(url);
+            downloadHandler.data = Web.Fetch(url, out string fault, out bool httpError);
+            (error, isHttpError) = (fault, httpError);
             return new UnityWebRequestAsyncOperation();
         }
+
+        /// <summary>Lets go of the download handler and its data.</summary>
+        public void Dispose() => downloadHandler = null;
     }
 }
