@@ -165,15 +165,15 @@ public class BtnGallery : MonoBehaviour
 		{
 		case 0:
 			statusButton = ButtonGalleryStatus.WithoutStarting;
-			imageTick.SetActive(value: false);
+			imageTick.SetActive(false);
 			break;
 		case 1:
 			statusButton = ButtonGalleryStatus.InProgress;
-			imageTick.SetActive(value: false);
+			imageTick.SetActive(false);
 			break;
 		case 2:
 			statusButton = ButtonGalleryStatus.Completed;
-			imageTick.SetActive(value: true);
+			imageTick.SetActive(true);
 			break;
 		}
 	}
@@ -196,21 +196,21 @@ public class BtnGallery : MonoBehaviour
 	{
 		if (statusButton == ButtonGalleryStatus.Completed)
 		{
-			imageColored.SetActive(value: true);
-			imageUncoloured.SetActive(value: false);
-			imageTick.SetActive(value: true);
+			imageColored.SetActive(true);
+			imageUncoloured.SetActive(false);
+			imageTick.SetActive(true);
 		}
 		else
 		{
-			imageColored.SetActive(value: false);
-			imageUncoloured.SetActive(value: true);
-			imageTick.SetActive(value: false);
+			imageColored.SetActive(false);
+			imageUncoloured.SetActive(true);
+			imageTick.SetActive(false);
 		}
 		// With "Show images" off neither picture is shown, whatever the status.
 		if (!Global.optionsManager.isShowImagesInCatalog)
 		{
-			imageColored.SetActive(value: false);
-			imageUncoloured.SetActive(value: false);
+			imageColored.SetActive(false);
+			imageUncoloured.SetActive(false);
 		}
 	}
 
@@ -219,23 +219,23 @@ public class BtnGallery : MonoBehaviour
 		switch (typeButton)
 		{
 		case ButtonGalleryType.Free:
-			imagePremium.SetActive(value: false);
-			imageAd.SetActive(value: false);
+			imagePremium.SetActive(false);
+			imageAd.SetActive(false);
 			break;
 		case ButtonGalleryType.Ad:
-			imagePremium.SetActive(value: false);
-			imageAd.SetActive(value: true);
+			imagePremium.SetActive(false);
+			imageAd.SetActive(true);
 			break;
 		case ButtonGalleryType.Premium:
-			imagePremium.SetActive(value: true);
-			imageAd.SetActive(value: false);
+			imagePremium.SetActive(true);
+			imageAd.SetActive(false);
 			break;
 		}
 		// Premium users see neither lock icon, whatever the level's type.
 		if (Global.isPremium)
 		{
-			imagePremium.SetActive(value: false);
-			imageAd.SetActive(value: false);
+			imagePremium.SetActive(false);
+			imageAd.SetActive(false);
 		}
 	}
 
@@ -243,13 +243,13 @@ public class BtnGallery : MonoBehaviour
 	{
 		if (isFavourite)
 		{
-			imageHeartActive.SetActive(value: true);
-			imageHeartEmpty.SetActive(value: false);
+			imageHeartActive.SetActive(true);
+			imageHeartEmpty.SetActive(false);
 		}
 		else
 		{
-			imageHeartActive.SetActive(value: false);
-			imageHeartEmpty.SetActive(value: true);
+			imageHeartActive.SetActive(false);
+			imageHeartEmpty.SetActive(true);
 		}
 	}
 

@@ -15,15 +15,15 @@ public partial class BtnToggleOptions : MonoBehaviour
 	{
 		if (on)
 		{
-			buttonOn.SetActive(value: true);
-			buttonOff.SetActive(value: false);
+			buttonOn.SetActive(true);
+			buttonOff.SetActive(false);
 			// The "on" state always uses white, and the "off" state uses colorOff.
 			imageBackgroundButton.color = Color.white;
 		}
 		else
 		{
-			buttonOn.SetActive(value: false);
-			buttonOff.SetActive(value: true);
+			buttonOn.SetActive(false);
+			buttonOff.SetActive(true);
 			imageBackgroundButton.color = colorOff;
 		}
 	}
