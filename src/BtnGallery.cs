@@ -307,8 +307,7 @@ public class BtnGallery : MonoBehaviour
 	private void LoadPercent()
 	{
 		// A missing key reads as 0, so a new level shows "0%".
-		int percent = PlayerPrefs.GetInt("percent_" + nameLevel, 0);
-		UpdatePercent(percent);
+		UpdatePercent(PlayerPrefs.GetInt("percent_" + nameLevel, 0));
 	}
 
 	public void SavePercent(int percent)
@@ -333,7 +332,6 @@ public class BtnGallery : MonoBehaviour
 	{
 		// Returns an empty string when nothing is saved, so callers have to check for that before
 		// parsing.
-		string result = PlayerPrefs.GetString("levelSaved_" + nameLevel, string.Empty);
-		return result;
+		return PlayerPrefs.GetString("levelSaved_" + nameLevel, string.Empty);
 	}
 }

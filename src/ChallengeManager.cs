@@ -428,11 +428,7 @@ public class ChallengeManager : MonoBehaviour {
 
     bool CheckIfFileIsInApp(string fileName)
     {
-        if (listFilesInApp.Exists(e => e == fileName))
-        {
-            return true;
-        }
-        return false;
+        return listFilesInApp.Exists(e => e == fileName);
     }
 
     /// <summary>

@@ -354,7 +354,7 @@ public class Game2DControlManager : MonoBehaviour {
             // Change Button Color
             for (int i = 0; i < groupPixelsSelected.pixels.Count; i++) {
                 if (!groupPixelsSelected.pixels[i].materialChanged) {
-                    groupPixelsSelected.pixels[i].spr.color = new Color(1f, 1f, 1f);
+                    groupPixelsSelected.pixels[i].spr.color = Color.white;
                 }
                 // The tag is reset on every pixel, painted or not, so no pixel of the old group
                 // can still be painted. Only the color change is limited to unpainted pixels.
@@ -622,7 +622,7 @@ public class Game2DControlManager : MonoBehaviour {
             yield return new WaitForSeconds(timeS);
 
             Global.soundManager.PlaySoundBreakCube();
-            Instantiate(Global.gameControl.fxCubePaint, listProv[i].transform.position - Global.moveMouse.cam.transform.forward * 1, Quaternion.identity);
+            Instantiate(Global.gameControl.fxCubePaint, listProv[i].transform.position - Global.moveMouse.cam.transform.forward, Quaternion.identity);
 
             listProv[i].spr.sprite = spritesNumbers[0];
             listProv[i].spr.color = listProv[i].colorPixel;

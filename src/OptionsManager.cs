@@ -30,9 +30,9 @@ public class OptionsManager : MonoBehaviour
 
     private void LoadOptions() {
         // Missing key defaults to 1, so catalog images and music start on for a new install.
-        isShowImagesInCatalog = PlayerPrefs.GetInt("Option_ShowImagesInCatalog", 1) == 1 ? true : false;
-        isVibrationError = PlayerPrefs.GetInt("Option_VibrationError", 0) == 1 ? true : false;
-        isMusicBackground = PlayerPrefs.GetInt("Option_MusicBackground", 1) == 1 ? true : false;
+        isShowImagesInCatalog = PlayerPrefs.GetInt("Option_ShowImagesInCatalog", 1) == 1;
+        isVibrationError = PlayerPrefs.GetInt("Option_VibrationError", 0) == 1;
+        isMusicBackground = PlayerPrefs.GetInt("Option_MusicBackground", 1) == 1;
     }
 
     /// <summary>

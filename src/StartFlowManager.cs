@@ -59,9 +59,8 @@ public class StartFlowManager : MonoBehaviour
 
     void CheckConnectionInternetOk(string strJson) {
         // Any reply containing "ok" counts as online.
-        bool res = strJson.Contains("ok")?true:false;
-        Global.isInternetReady = res;
-        Debug.Log("Internet Connection is: " + res);
+        Global.isInternetReady = strJson.Contains("ok");
+        Debug.Log("Internet Connection is: " + Global.isInternetReady);
         ConfigureAdsIapAndSocials();
     }
 

@@ -35,8 +35,7 @@ public class Test : MonoBehaviour {
 
             // Passing true forces a full collection before measuring, so the key press itself
             // causes a pause.
-            long totalM = System.GC.GetTotalMemory(true);
-            Debug.Log(totalM);
+            Debug.Log(System.GC.GetTotalMemory(true));
 
         }
 
@@ -73,8 +72,7 @@ public class Test : MonoBehaviour {
     {
         // Any reply containing "ok" anywhere counts as connected; a fail callback leaves
         // isInternetReady unchanged.
-        bool re = jsonStr.Contains("ok");
-        Global.isInternetReady = re;
+        Global.isInternetReady = jsonStr.Contains("ok");
 
         Debug.Log("INTERNET READY: " + Global.isInternetReady);
 
