@@ -62,7 +62,7 @@ public class BackendManager : MonoBehaviour
 
     void SendRequest(HTTPMethods method, string urlCommand, string json, Action<HTTPResponse> callbackOk, Action<string> callbackFail)
     {
-        HTTPRequest hTTPRequest = new HTTPRequest(new Uri(Global.urlServer + urlCommand), method, delegate (HTTPRequest req, HTTPResponse resp)
+        HTTPRequest request = new HTTPRequest(new Uri(Global.urlServer + urlCommand), method, delegate (HTTPRequest req, HTTPResponse resp)
         {
             if (req.State == HTTPRequestStates.Finished && resp.IsSuccess)
             {
@@ -73,12 +73,12 @@ public class BackendManager : MonoBehaviour
                 callbackFail(urlCommand + ": " + req.State + " " + (resp != null ? resp.StatusCode + " " + resp.DataAsText : req.Exception?.Message));
             }
         });
-        hTTPRequest.AddHeader("Content-Type", "application/json; charset=utf-8");
-        hTTPRequest.Timeout = TimeSpan.FromSeconds(8.0);
+        request.AddHeader("Content-Type", "application/json; charset=utf-8");
+        request.Timeout = TimeSpan.FromSeconds(8.0);
         if (json != null)
         {
-            hTTPRequest.RawData = Encoding.UTF8.GetBytes(json);
+            request.RawData = Encoding.UTF8.GetBytes(json);
         }
-        hTTPRequest.Send();
+        request.Send();
     }
 }

@@ -142,7 +142,7 @@ public static class MyUtils
 	{
 		// The command is appended directly to urlServer, which ends in a slash, so commands should
 		// not start with one.
-		HTTPRequest hTTPRequest = new HTTPRequest(new Uri(Global.urlServer + urlCommand), delegate(HTTPRequest req, HTTPResponse resp)
+		HTTPRequest request = new HTTPRequest(new Uri(Global.urlServer + urlCommand), delegate(HTTPRequest req, HTTPResponse resp)
 		{
 			string jsonFail = string.Empty;
 			// Every state handled here raises exactly one event, and states not listed here raise
@@ -180,18 +180,18 @@ public static class MyUtils
 				break;
 			}
 		});
-		hTTPRequest.AddHeader("Content-Type", "application/json; charset=utf-8");
+		request.AddHeader("Content-Type", "application/json; charset=utf-8");
 		// The 8-second timeout covers the whole request, and hitting it reports TimedOut.
-		hTTPRequest.Timeout = TimeSpan.FromSeconds(8.0);
-		hTTPRequest.Send();
+		request.Timeout = TimeSpan.FromSeconds(8.0);
+		request.Send();
 	}
 
 	public static void ReturnJsonFromRestAPI(string urlCommand, Action<string> callbackOk, Action<string> callbackFail)
 	{
 		// Same as the event version but reports to the callbacks of this call alone.
-		HTTPRequest hTTPRequest = new HTTPRequest(new Uri(Global.urlServer + urlCommand), delegate(HTTPRequest req, HTTPResponse resp)
+		HTTPRequest request = new HTTPRequest(new Uri(Global.urlServer + urlCommand), delegate(HTTPRequest req, HTTPResponse resp)
 		{
-			string text = string.Empty;
+			string jsonFail = string.Empty;
 			switch (req.State)
 			{
 			case HTTPRequestStates.Finished:
@@ -201,30 +201,30 @@ public static class MyUtils
 				}
 				else
 				{
-					text = $"Request Finished Successfully, but the server sent an error. Status Code: {resp.StatusCode}-{resp.Message} Message: {resp.DataAsText}";
-					callbackFail(text);
+					jsonFail = $"Request Finished Successfully, but the server sent an error. Status Code: {resp.StatusCode}-{resp.Message} Message: {resp.DataAsText}";
+					callbackFail(jsonFail);
 				}
 				break;
 			case HTTPRequestStates.Error:
-				text = "Request Finished with Error! " + ((req.Exception != null) ? req.Exception.Message : "No Exception");
-				callbackFail(text);
+				jsonFail = "Request Finished with Error! " + ((req.Exception != null) ? req.Exception.Message : "No Exception");
+				callbackFail(jsonFail);
 				break;
 			case HTTPRequestStates.Aborted:
-				text = "Request Aborted!";
-				callbackFail(text);
+				jsonFail = "Request Aborted!";
+				callbackFail(jsonFail);
 				break;
 			case HTTPRequestStates.ConnectionTimedOut:
-				text = "Connection Timed Out!";
-				callbackFail(text);
+				jsonFail = "Connection Timed Out!";
+				callbackFail(jsonFail);
 				break;
 			case HTTPRequestStates.TimedOut:
-				text = "Processing the request Timed Out!";
-				callbackFail(text);
+				jsonFail = "Processing the request Timed Out!";
+				callbackFail(jsonFail);
 				break;
 			}
 		});
-		hTTPRequest.AddHeader("Content-Type", "application/json; charset=utf-8");
-		hTTPRequest.Timeout = TimeSpan.FromSeconds(8.0);
-		hTTPRequest.Send();
+		request.AddHeader("Content-Type", "application/json; charset=utf-8");
+		request.Timeout = TimeSpan.FromSeconds(8.0);
+		request.Send();
 	}
 }
