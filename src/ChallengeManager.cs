@@ -238,7 +238,7 @@ public class ChallengeManager : MonoBehaviour {
     {
         // Refreshes the list of files already saved locally before deciding what has to be
         // downloaded.
-        CheckVideosInFolder();
+        CheckFilesInFolder();
         if (strJson.Length > 0)
         {
             dailyChallengeJson = JsonConvert.DeserializeObject<DailyChallengeJson>(strJson);
@@ -377,46 +377,43 @@ public class ChallengeManager : MonoBehaviour {
     /// </summary>
     void CheckImageFilesToDownloadOrCreate()
     {
-        ImageToDownload ITD;
-        ITD = new ImageToDownload();
-        ITD.nameFile = dailyChallengeJson.challengeDB[0].img;
-        ITD.img = imgDailyBanner;
+        ImageToDownload imageBanner = new ImageToDownload();
+        imageBanner.nameFile = dailyChallengeJson.challengeDB[0].img;
+        imageBanner.img = imgDailyBanner;
 
-        ImageToDownload ITD2;
-        ITD2 = new ImageToDownload();
-        ITD2.nameFile = dailyChallengeJson.challengeDB[0].level.img_color;
-        ITD2.img = imgDailyColor;
+        ImageToDownload imageColor = new ImageToDownload();
+        imageColor.nameFile = dailyChallengeJson.challengeDB[0].level.img_color;
+        imageColor.img = imgDailyColor;
 
-        ImageToDownload ITD3;
-        ITD3 = new ImageToDownload();
-        ITD3.nameFile = dailyChallengeJson.challengeDB[0].level.img_bw;
-        ITD3.img = imgDailyBW;
+        ImageToDownload imageBW = new ImageToDownload();
+        imageBW.nameFile = dailyChallengeJson.challengeDB[0].level.img_bw;
+        imageBW.img = imgDailyBW;
 
-        if (!CheckIfFileIsInApp(ITD.nameFile))
+        if (!CheckIfFileIsInApp(imageBanner.nameFile))
         {
-            listFilesImagesToDownload.Add(ITD);
+            listFilesImagesToDownload.Add(imageBanner);
         }
         else
         {
-            listFilesImagesToCreate.Add(ITD);
+            listFilesImagesToCreate.Add(imageBanner);
         }
 
-        if (!CheckIfFileIsInApp(ITD2.nameFile))
+        if (!CheckIfFileIsInApp(imageColor.nameFile))
         {
-            listFilesImagesToDownload.Add(ITD2);
+            listFilesImagesToDownload.Add(imageColor);
         }
         else
         {
-            listFilesImagesToCreate.Add(ITD2);
+            listFilesImagesToCreate.Add(imageColor);
         }
 
-        if (!CheckIfFileIsInApp(ITD3.nameFile))
+        if (!CheckIfFileIsInApp(imageBW.nameFile))
         {
-            listFilesImagesToDownload.Add(ITD3);
+            listFilesImagesToDownload.Add(imageBW);
         }
         else
         {
-            listFilesImagesToCreate.Add(ITD3);
+            listFilesImagesToCreate.Add(imageBW);
         }
 
         // Uses += so the total adds to any earlier count; three images give 100 / 3 ≈ 33.3 per
@@ -498,7 +495,7 @@ public class ChallengeManager : MonoBehaviour {
 
 
 
-    void CheckVideosInFolder()
+    void CheckFilesInFolder()
     {
         if (!System.IO.Directory.Exists(Application.persistentDataPath + "/challenge/"))
         {
@@ -507,21 +504,21 @@ public class ChallengeManager : MonoBehaviour {
 
         Global.pathChallenges = Application.persistentDataPath + "/challenge/";
         Global.pathChallengesAndroid = "file:///" + Application.persistentDataPath + "/challenge/";
-        string[] FilePaths = Directory.GetFiles(Global.pathChallenges);
-        string newPlayerNames = string.Empty;
-        for (int i = 0; i < FilePaths.Length; i++)
+        string[] filePaths = Directory.GetFiles(Global.pathChallenges);
+        string fileNames = string.Empty;
+        for (int i = 0; i < filePaths.Length; i++)
         {
             // Keeps only the file name after "challenge/", joins the names with '$', then splits
             // them again; an empty folder gives one empty entry.
-            var index = FilePaths[i].IndexOf("challenge/");
-            newPlayerNames += FilePaths[i].Substring(index + "challenge/".Length);
-            if (i < FilePaths.Length - 1)
+            var index = filePaths[i].IndexOf("challenge/");
+            fileNames += filePaths[i].Substring(index + "challenge/".Length);
+            if (i < filePaths.Length - 1)
             {
-                newPlayerNames += "$";
+                fileNames += "$";
             }
         }
 
-        string[] sSplit = newPlayerNames.Split('$');
+        string[] sSplit = fileNames.Split('$');
 
         listFilesInApp.Clear();
 

@@ -36,7 +36,7 @@ public class Game2DControlManager : MonoBehaviour {
     // Level
     private Pixels2DInfo level2DInfo;
 
-    // ------------------------ Jason PArse
+    // ------------------------ JSON Parse
     
     // Pixels
     private List<PixelNode> listPixels = new List<PixelNode>();
@@ -202,8 +202,8 @@ public class Game2DControlManager : MonoBehaviour {
 
         // Pixels Colors
         for (int i = 0; i < level2DInfo.listColors.Length; i++) {
-            Color cube = new Color(level2DInfo.listColors[i].r, level2DInfo.listColors[i].g, level2DInfo.listColors[i].b, 1f);
-            listColors.Add(cube);
+            Color color = new Color(level2DInfo.listColors[i].r, level2DInfo.listColors[i].g, level2DInfo.listColors[i].b, 1f);
+            listColors.Add(color);
         }
 
         // Pixels Position
